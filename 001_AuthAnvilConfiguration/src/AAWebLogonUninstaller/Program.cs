@@ -1,0 +1,100 @@
+using AuthAnvilConfiguration;
+using System.Collections.Generic;
+using System.DirectoryServices;
+
+namespace AAWebLogonUninstaller
+{
+    class Program
+    {
+       
+        /// <summary>
+        /// Both lists are filled by PopulateLists. webSiteList is null when IIS could not be
+        /// listed.
+        /// </summary>
+        static private List<AALogonWebSiteContainer> webSiteList;
+        static private List<AAlogonRegistryContainer> registryList;
+
+        static void Main(string[] args)
+        {
+            int status = 0;
+
+            // 0 means IIS was listed; on 1 no per-site registry keys or script maps are touched.
+            status = PopulateLists();
+           
+            if (status == 0)
+            {
+
+                DeleteEntries();
+                
+            }
+
+            // This runs whatever the status and removes the whole agent key tree, so per-site keys
+            // not deleted above go with it. Its errors are ignored.
+            try
+            {
+                RegistryOperations.DeleteWebLogonMain();
+            }
+
+            catch
+            {
+            }
+        }
+
+
+        /// <summary>
+        /// This method obtains a list of all the websites that IIS currently knows about,
+        /// with their protection state, and reads the AAWebLogonAgent registry keys.
+        /// </summary>
+        /// <returns>0: Success, 1: Not Success </returns>
+        private static int PopulateLists()
+        {
+            int status = 0;
+
+            webSiteList = new List<AALogonWebSiteContainer>();
+
+            ApplicationController.DetermineWebsiteProtectedState(out webSiteList);
+
+            if (webSiteList != null)
+            {
+                registryList = new List<AAlogonRegistryContainer>();
+
+                RegistryOperations.ReadALLAAConfigRegistryKeys(out registryList);
+            }
+            else
+            {
+                status = 1;
+            }
+
+            return status;
+        }
+
+        /// <summary>
+        /// this method deletes all of the AuthAnvilWebLogon entries from the registry and from inside IIS.
+        /// </summary>
+        private static void DeleteEntries()
+        {
+            try
+            {
+                // An exception thrown here ends the loop, and later sites are not processed.
+                // Script map errors are logged inside the call and do not reach this point.
+                for (int i = 0; i < webSiteList.Count; i++)
+                {
+                    if (webSiteList[i].IsProtectedSite == true)
+                    {
+
+                        // The registry key is deleted before the script map entry. If the deletion
+                        // throws, this site's script map entry is kept.
+                        RegistryOperations.DeleteRegistryEntry(webSiteList[i].RegistryKeyPath);
+                        IISConfiguration.RemoveWebLogonDllFromSelectedWebsite(webSiteList[i].SiteFullURL);
+
+                    }
+                }
+            }
+            catch
+            {
+
+            }
+        }
+
+    }
+}
