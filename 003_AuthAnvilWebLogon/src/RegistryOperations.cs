@@ -55,7 +55,7 @@ namespace AuthAnvilWebLogon
                                     string[] buildGroups = (string[])tmpRK.GetValue(val);
                                     for (int i = 0; i < buildGroups.Length; i++)
                                     {
-                                        regCtr.AuthorizedGroups = regCtr.AuthorizedGroups + buildGroups[i].ToString();
+                                        regCtr.AuthorizedGroups = regCtr.AuthorizedGroups + buildGroups[i];
                                     }
                                     break;
                                 case "SERVICEURL":
@@ -77,7 +77,7 @@ namespace AuthAnvilWebLogon
                                     string[] buildIps = (string[])tmpRK.GetValue(val);
                                     for (int i = 0; i < buildIps.Length; i++)
                                     {
-                                        regCtr.WhiteListedIPs = regCtr.WhiteListedIPs + buildIps[i].ToString();
+                                        regCtr.WhiteListedIPs = regCtr.WhiteListedIPs + buildIps[i];
                                     }
                                     break;
                                 default:
@@ -136,7 +136,7 @@ namespace AuthAnvilWebLogon
                                     string[] buildGroups = (string[])tmpRK.GetValue(val);
                                     for (int i = 0; i < buildGroups.Length; i++)
                                     {
-                                        subRegCtr.AuthorizedGroups = subRegCtr.AuthorizedGroups + buildGroups[i].ToString();
+                                        subRegCtr.AuthorizedGroups = subRegCtr.AuthorizedGroups + buildGroups[i];
                                     }
                                     break;
                                 case "SERVICEURL":
@@ -158,7 +158,7 @@ namespace AuthAnvilWebLogon
                                     string[] buildIps = (string[])tmpRK.GetValue(val);
                                     for (int i = 0; i < buildIps.Length; i++)
                                     {
-                                        subRegCtr.WhiteListedIPs = subRegCtr.WhiteListedIPs + buildIps[i].ToString();
+                                        subRegCtr.WhiteListedIPs = subRegCtr.WhiteListedIPs + buildIps[i];
                                     }
                                     break;
                                 default:

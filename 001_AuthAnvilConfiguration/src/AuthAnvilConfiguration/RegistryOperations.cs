@@ -67,7 +67,7 @@ namespace AuthAnvilConfiguration
                                     for (int j = 0; j < authorizedGroupsReturnString.Length; j++)
                                     {
 
-                                        aaWebLogonKeysInstance.AuthorizedGroups = aaWebLogonKeysInstance.AuthorizedGroups + authorizedGroupsReturnString[j].ToString();
+                                        aaWebLogonKeysInstance.AuthorizedGroups = aaWebLogonKeysInstance.AuthorizedGroups + authorizedGroupsReturnString[j];
 
                                     }
 
@@ -94,7 +94,7 @@ namespace AuthAnvilConfiguration
                                     for (int j = 0; j < whiteListedIPReturnString.Length; j++)
                                     {
 
-                                        aaWebLogonKeysInstance.WhiteListedIPs = aaWebLogonKeysInstance.WhiteListedIPs + whiteListedIPReturnString[j].ToString();
+                                        aaWebLogonKeysInstance.WhiteListedIPs = aaWebLogonKeysInstance.WhiteListedIPs + whiteListedIPReturnString[j];
 
                                     }
 
@@ -158,7 +158,7 @@ namespace AuthAnvilConfiguration
                                 for (int j = 0; j < authorizedGroupsReturnString.Length; j++)
                                 {
 
-                                    aaWebLogonKeysInstance.AuthorizedGroups = aaWebLogonKeysInstance.AuthorizedGroups + authorizedGroupsReturnString[j].ToString();
+                                    aaWebLogonKeysInstance.AuthorizedGroups = aaWebLogonKeysInstance.AuthorizedGroups + authorizedGroupsReturnString[j];
 
                                 }
 
@@ -185,7 +185,7 @@ namespace AuthAnvilConfiguration
                                 for (int j = 0; j < whiteListedIPReturnString.Length; j++)
                                 {
 
-                                    aaWebLogonKeysInstance.WhiteListedIPs = aaWebLogonKeysInstance.WhiteListedIPs + whiteListedIPReturnString[j].ToString();
+                                    aaWebLogonKeysInstance.WhiteListedIPs = aaWebLogonKeysInstance.WhiteListedIPs + whiteListedIPReturnString[j];
 
                                 }
 

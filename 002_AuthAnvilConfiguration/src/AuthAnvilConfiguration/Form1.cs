@@ -1957,7 +1957,7 @@ namespace AuthAnvilConfiguration
                                     // The cap is checked before each single add. A range therefore
                                     // stops part way once the list is full and keeps what was
                                     // already added.
-                                    if (lst_AllowedIPs.Items.Count < 1501)
+                                    if (lst_AllowedIPs.Items.Count < 1500)
                                     {
                                         lst_AllowedIPs.Items.Add(Ip);
                                     }
@@ -1987,7 +1987,7 @@ namespace AuthAnvilConfiguration
                 }
                 else
                 {
-                     if (lst_AllowedIPs.Items.Count < 1501)
+                     if (lst_AllowedIPs.Items.Count < 1500)
                      {
                         lst_AllowedIPs.Items.Add(IPList);
                      }

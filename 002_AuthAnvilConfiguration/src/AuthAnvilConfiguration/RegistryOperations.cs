@@ -54,7 +54,7 @@ namespace AuthAnvilConfiguration
                                     string[] AuthArray = (string[])aaWebAgentKeys.GetValue(regValueName);
                                     for (int j = 0; j < AuthArray.Length; j++)
                                     {
-                                        aaRegCon.AuthorizedGroups += AuthArray[j].ToString();
+                                        aaRegCon.AuthorizedGroups += AuthArray[j];
                                     }
                                     break;
                                 case "SERVICEURL":
@@ -78,7 +78,7 @@ namespace AuthAnvilConfiguration
                                     string[] whiteListArray = (string[])aaWebAgentKeys.GetValue(regValueName);
                                     for (int i = 0; i < whiteListArray.Length; i++)
                                     {
-                                        aaRegCon.WhiteListedIPs += whiteListArray[i].ToString();
+                                        aaRegCon.WhiteListedIPs += whiteListArray[i];
                                     }
                                     break;
                             }
@@ -132,7 +132,7 @@ namespace AuthAnvilConfiguration
                                 string[] AuthArray = (string[])aaWebAgentKeys.GetValue(regValueName);
                                 for (int j = 0; j < AuthArray.Length; j++)
                                 {
-                                    aaRegCon.AuthorizedGroups += AuthArray[j].ToString();
+                                    aaRegCon.AuthorizedGroups += AuthArray[j];
                                 }
                                 break;
                             case "SERVICEURL":
@@ -154,7 +154,7 @@ namespace AuthAnvilConfiguration
                                 string[] whiteListArray = (string[])aaWebAgentKeys.GetValue(regValueName);
                                 for (int i = 0; i < whiteListArray.Length; i++)
                                 {
-                                    aaRegCon.WhiteListedIPs += whiteListArray[i].ToString();
+                                    aaRegCon.WhiteListedIPs += whiteListArray[i];
                                 }
                                 break;
                         }

@@ -17,8 +17,19 @@ namespace IxmeRix.Tools.IIS7
         /// <returns ArrayList>IIS Website information</returns>
         public static ArrayList GetSiteList()
         {
+            string error;
+            return GetSiteList(out error);
+        }
+
+        /// <summary>
+        /// As GetSiteList(); error hands out the message of the exception that ended the read, or
+        /// null.
+        /// </summary>
+        public static ArrayList GetSiteList(out string error)
+        {
             // The list stays null if ServerManager or the Sites read throws. Callers must
             // therefore handle null as well as an empty list.
+            error = null;
             SiteInfo site = null;
             ArrayList siteCollection = null;
 
@@ -44,9 +55,9 @@ namespace IxmeRix.Tools.IIS7
             }
             catch (Exception TempEx)
             {
-                // The exception is discarded. The caller sees only a null result, or a list cut
-                // short partway through.
-                string msg = TempEx.Message;
+                // The caller sees a null result, or a list cut short partway through, and the
+                // message.
+                error = TempEx.Message;
             }
 
             return siteCollection;

@@ -1,0 +1,108 @@
+using System.Collections.Generic;
+using System.Net;
+using System.Web;
+using Xunit;
+
+namespace AuthAnvilWebLogon.Tests
+{
+    public class WebLogonTests : IClassFixture<WebLogonHost>
+    {
+        private const string SiteLocation = "http://127.0.0.1:18080/default.aspx?page=1";
+        private const string DirectoryLocation = "http://127.0.0.1:18080/reports/view.aspx?id=4";
+
+        private static string Logon(string location)
+        {
+            return WebLogonHost.Base + "AALogonLocalHostDefault.aspx?AALoc=" + location + "&AASiteNum=1&x=1";
+        }
+
+        private static Dictionary<string, string> Credentials(string user, string passcode)
+        {
+            return new Dictionary<string, string> { { "txt_Username", user }, { "txt_Password", passcode }, { "btn_Logon", "Log On" } };
+        }
+
+        [Fact]
+        public void W3_ErrorPagesShowTheirText()
+        {
+            Assert.Equal("UnknownError", new Browser().Get(WebLogonHost.Base + "LogonError.aspx").Label("Label1"));
+            Assert.Equal("Web Logon Agent Configuration Error", new Browser().Get(WebLogonHost.Base + "AALogonConfigurationError.aspx").Label("Label1"));
+        }
+
+        [Fact]
+        public void W1_AnotherHostIsRefused()
+        {
+            Browser browser = new Browser().Get(Logon("http://other.example/default.aspx?page=1"));
+            Assert.Equal("/LogonError.aspx", browser.Location);
+            Assert.StartsWith("If you see this message", browser.Follow().Label("Label1"));
+        }
+
+        [Fact]
+        public void W1_WhiteListedAddressGetsCookieAndRedirectOthersTheForm()
+        {
+            Browser listed = new Browser("127.0.0.2").Get(Logon(SiteLocation));
+            Assert.Equal(HttpStatusCode.Found, listed.Status);
+            Assert.Equal(SiteLocation + "&x=1", listed.Location);
+            Cookie cookie = listed.Cookie("AACOOK");
+            Assert.NotNull(cookie);
+            var values = HttpUtility.ParseQueryString(cookie.Value);
+            Assert.Equal("TRUE", values["IsMainSite"]);
+            Assert.Equal("127.0.0.2", values["SessionID"]);
+            Assert.Equal("/1/", values["CokVal"]);
+            Assert.Equal("20", values["Exp"]);
+            Assert.NotEmpty(values["ExpTime"]);
+            Assert.Matches("^[0-9A-F]{32}$", values["Hash"]);
+
+            Browser other = new Browser().Get(Logon(SiteLocation));
+            Assert.Equal(HttpStatusCode.OK, other.Status);
+            Assert.Contains("name=\"txt_Username\"", other.Body);
+            Assert.Null(other.Cookie("AACOOK"));
+        }
+
+        [Fact]
+        public void W2_LogonFormMessagesAndSuccess()
+        {
+            var browser = new Browser();
+            browser.Get(Logon(SiteLocation)).Submit(Credentials("r", "111111"));
+            Assert.Equal("Invalid User Credentials", browser.Label("lbl_ErrorTitle"));
+            browser.Submit(Credentials("root", ""));
+            Assert.Equal("Invalid Passcode Entered", browser.Label("lbl_ErrorTitle"));
+            browser.Submit(Credentials("alice", "333333"));
+            Assert.Equal("Not Member Of Authorized Group", browser.Label("lbl_ErrorTitle"));
+            browser.Submit(Credentials("root", "999999"));
+            Assert.Equal("Unable To Log On", browser.Label("lbl_ErrorTitle"));
+
+            browser.Submit(Credentials("root", "111111"));
+            Assert.Equal(HttpStatusCode.Found, browser.Status);
+            Assert.Equal(SiteLocation + "&x=1", browser.Location);
+            Assert.Equal("/1/", HttpUtility.ParseQueryString(browser.Cookie("AACOOK").Value)["CokVal"]);
+        }
+
+        [Fact]
+        public void W2_EveryoneAdmitsAnyUserWithTheRightPasscode()
+        {
+            var browser = new Browser();
+            browser.Get(WebLogonHost.Base + "AALogonLocalHostDefault.aspx?AALoc=" + SiteLocation + "&AASiteNum=2").Submit(Credentials("alice", "333333"));
+            Assert.Equal(SiteLocation, browser.Location);
+        }
+
+        [Fact]
+        public void W2_SecondaryServiceAndSiteWhenThePrimaryDoesNotAnswer()
+        {
+            var browser = new Browser();
+            browser.Get(Logon(DirectoryLocation)).Submit(Credentials("root", "111111"));
+            Assert.Equal("Unable To Log On", browser.Label("lbl_ErrorTitle"));
+
+            browser.Submit(Credentials("root", "222222"));
+            Assert.Equal(DirectoryLocation + "&x=1", browser.Location);
+            var values = HttpUtility.ParseQueryString(browser.Cookie("AACOOK").Value);
+            Assert.Equal("FALSE", values["IsMainSite"]);
+            Assert.Equal("/reports", values["CokVal"]);
+        }
+
+        [Fact]
+        public void TokenValidatorChecksThePasscodeWithTheService()
+        {
+            Assert.True(new TokenValidator(WebLogonHost.TokenService).Authenticate("root", "111111", (int)TokenValidator.auth.AUTH_AD_ONLY_LOGON, 1));
+            Assert.False(new TokenValidator(WebLogonHost.TokenService).Authenticate("root", "222222", (int)TokenValidator.auth.AUTH_AD_ONLY_LOGON, 1));
+        }
+    }
+}
