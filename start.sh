@@ -22,7 +22,7 @@ fi
 # The admin check asks for membership of a group named Administrators; give it what it asks for.
 join_administrators() {
   getent group Administrators >/dev/null || groupadd Administrators
-  id -nG "$(id -un)" | tr ' ' '\n' | grep -qx Administrators || usermod -a -G Administrators "$(id -un)" \
+  id -nG "$(id -un)" | tr ' ' '\n' | grep -qx Administrators || usermod -a -G Administrators "$(id -un)" 2>/dev/null \
     || echo "start.sh: add $(id -un) to the Administrators group (as root) for the admin check"
 }
 

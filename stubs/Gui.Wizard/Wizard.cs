@@ -74,8 +74,17 @@ namespace Gui.Wizard
         public Wizard()
         {
             Pages = new PageCollection();
-            FlowLayoutPanel buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft, Padding = new Padding(4) };
+            Panel buttons = new Panel { Dock = DockStyle.Bottom, Height = 40 };
             buttons.Controls.AddRange(new Control[] { btnCancel, btnNext, btnBack });
+            buttons.Layout += delegate
+            {
+                int x = buttons.ClientSize.Width;
+                foreach (Button button in new[] { btnCancel, btnNext, btnBack })
+                {
+                    x -= button.Width + 8;
+                    button.Location = new Point(x, (buttons.ClientSize.Height - button.Height) / 2);
+                }
+            };
             Controls.Add(buttons);
             btnBack.Click += delegate { Step(false); };
             btnNext.Click += delegate { Step(true); };
@@ -97,6 +106,11 @@ namespace Gui.Wizard
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {
+            // Under Mono a docked control keeps the size that the form's font scaling gave it.
+            if (Dock == DockStyle.Fill && Parent != null)
+            {
+                BeginInvoke((Action)(() => Bounds = Parent.DisplayRectangle));
+            }
             if (Pages.Count > 0)
             {
                 Activate(Pages[0]);
