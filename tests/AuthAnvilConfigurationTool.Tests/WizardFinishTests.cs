@@ -25,9 +25,7 @@ namespace AuthAnvilConfigurationTool.Tests
             }
             using (var wizard = new WizardSession())
             {
-                Assert.True(wizard.WaitShown());
-                wizard.Click("btnNext");
-                ChooseMode(wizard, "radioButton1");
+                StartInMode(wizard, "radioButton1");
                 Select(wizard, "lst_UnprotectedSites", "Default Web Site");
 
                 Assert.Equal(ServiceUrl, wizard.Control<TextBox>("txt_AAServiceUrl").Text);
@@ -93,9 +91,7 @@ namespace AuthAnvilConfigurationTool.Tests
             Protect(@"\2", "10.1.1.1;", "Everyone;");
             using (var wizard = new WizardSession())
             {
-                Assert.True(wizard.WaitShown());
-                wizard.Click("btnNext");
-                ChooseMode(wizard, "radioButton1");
+                StartInMode(wizard, "radioButton1");
                 Select(wizard, "lst_UnprotectedSites", "localhost/Default Web Site/reports");
                 Assert.Equal("http://localhost/AuthAnvil/Sas.asmx", wizard.Control<TextBox>("txt_AAServiceUrl").Text);
                 wizard.Click("btnNext");
@@ -130,9 +126,7 @@ namespace AuthAnvilConfigurationTool.Tests
             Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
             using (var wizard = new WizardSession())
             {
-                Assert.True(wizard.WaitShown());
-                wizard.Click("btnNext");
-                ChooseMode(wizard, "radioButton2");
+                StartInMode(wizard, "radioButton2");
                 Select(wizard, "lst_ProtectedSites", "Default Web Site");
 
                 Assert.Equal(ServiceUrl, wizard.Control<TextBox>("txt_AAServiceUrl").Text);
@@ -192,9 +186,7 @@ namespace AuthAnvilConfigurationTool.Tests
             WizardSession.FreshMachine();
             using (var wizard = new WizardSession())
             {
-                Assert.True(wizard.WaitShown());
-                wizard.Click("btnNext");
-                ChooseMode(wizard, "radioButton1");
+                StartInMode(wizard, "radioButton1");
                 Select(wizard, "lst_UnprotectedSites", "Intranet");
                 wizard.Click("btnNext");
 
@@ -299,9 +291,7 @@ namespace AuthAnvilConfigurationTool.Tests
         {
             using (var wizard = new WizardSession())
             {
-                Assert.True(wizard.WaitShown());
-                wizard.Click("btnNext");
-                ChooseMode(wizard, "rb_RemoveProtection");
+                StartInMode(wizard, "rb_RemoveProtection");
                 Select(wizard, "lst_ProtectedSites", entry);
                 Assert.Equal("Protection will be removed", wizard.Control<Label>("label5").Text);
                 wizard.ClickAsync("btnNext");
@@ -310,8 +300,13 @@ namespace AuthAnvilConfigurationTool.Tests
             }
         }
 
-        private static void ChooseMode(WizardSession wizard, string radioButton)
+        /// <summary>
+        /// Waits for the welcome page, goes to the mode page, picks the mode and goes on.
+        /// </summary>
+        private static void StartInMode(WizardSession wizard, string radioButton)
         {
+            Assert.True(wizard.WaitShown());
+            wizard.Click("btnNext");
             RadioButton mode = wizard.Control<RadioButton>(radioButton);
             wizard.Do(() => mode.Checked = true);
             wizard.Click("btnNext");

@@ -21,6 +21,7 @@ namespace AuthAnvilConfigurationTool.Tests
         private readonly ManualResetEvent started = new ManualResetEvent(false);
         private readonly Thread thread;
         private Form1 form;
+        private IAsyncResult pendingClick;
 
         static WizardSession()
         {
@@ -73,12 +74,27 @@ namespace AuthAnvilConfigurationTool.Tests
 
         public T Get<T>(Func<T> read)
         {
+            WaitForPendingClick();
             return (T)form.Invoke(read);
         }
 
         public void Do(Action action)
         {
+            WaitForPendingClick();
             form.Invoke(action);
+        }
+
+        /// <summary>
+        /// A click made with ClickAsync has finished once its handler, message box included, has
+        /// returned; what the test does next waits for that.
+        /// </summary>
+        private void WaitForPendingClick()
+        {
+            if (pendingClick != null)
+            {
+                pendingClick.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(30));
+                pendingClick = null;
+            }
         }
 
         public T Control<T>(string name) where T : Control
@@ -98,7 +114,7 @@ namespace AuthAnvilConfigurationTool.Tests
         public void ClickAsync(string name)
         {
             Button button = Control<Button>(name);
-            form.BeginInvoke((Action)(() => button.PerformClick()));
+            pendingClick = form.BeginInvoke((Action)(() => button.PerformClick()));
         }
 
         /// <summary>
@@ -113,11 +129,6 @@ namespace AuthAnvilConfigurationTool.Tests
                 if (box != null)
                 {
                     box.Invoke((Action)(() => box.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == buttonText).PerformClick()));
-                    // The box leaves the open forms once the code that showed it has gone on.
-                    while (Application.OpenForms.Cast<Form>().Contains(box) && DateTime.Now < deadline)
-                    {
-                        Thread.Sleep(50);
-                    }
                     return;
                 }
                 Thread.Sleep(100);
