@@ -4,7 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build Security.sln -nologo
-# The wizard's admin check asks for membership of a group named Administrators; give it that.
+# The tests authorize the group Administrators and log on as this user: make it a member.
 getent group Administrators >/dev/null || groupadd Administrators
 id -nG "$(id -un)" | tr ' ' '\n' | grep -qx Administrators || usermod -a -G Administrators "$(id -un)"
 runner=${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe

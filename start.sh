@@ -19,11 +19,11 @@ if [ ! -f "$IIS_APPHOST_CONFIG" ]; then
   cp "$here/stubs/Microsoft.Web.Administration/applicationHost.config" "$IIS_APPHOST_CONFIG"
 fi
 
-# The admin check asks for membership of a group named Administrators; give it what it asks for.
+# The README's example authorizes the group Administrators and logs on as this user: make it a member.
 join_administrators() {
   getent group Administrators >/dev/null || groupadd Administrators
   id -nG "$(id -un)" | tr ' ' '\n' | grep -qx Administrators || usermod -a -G Administrators "$(id -un)" 2>/dev/null \
-    || echo "start.sh: add $(id -un) to the Administrators group (as root) for the admin check"
+    || echo "start.sh: add $(id -un) to the Administrators group (as root) for the README's example"
 }
 
 weblogon_stop() {
@@ -88,7 +88,8 @@ case "${1:-}" in
   uninstaller)
     bin=$here/001_AuthAnvilConfiguration/bin/Debug/net48
     [ -f "$IIS_METABASE" ] || sed "s#@INSTALLDIR@#$bin#g" "$here/stubs/System.DirectoryServices/MetaBase.xml" > "$IIS_METABASE"
-    # The uninstaller runs from its install folder, where AAWebLogon.dll's script map entries point.
+    # The uninstaller runs from its install folder, where AAWebLogon.dll's script map entries point;
+    # its log aaWebLog.txt goes to the working directory.
     cd "$bin"
     exec mono AAWebLogonUninstaller.exe
     ;;

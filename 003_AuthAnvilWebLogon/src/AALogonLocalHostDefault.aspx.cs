@@ -443,6 +443,9 @@ namespace AuthAnvilWebLogon
             }
             catch (Exception unknownE)
             {
+                // Any other failure, such as a service that cannot be called, is shown to the user.
+                lbl_ErrorTitle.Text = "Unable To Log On";
+                lbl_ErrorText.Text = "An error occurred while logging on. Please try again or consult with your administrator.";
             }
         }
 

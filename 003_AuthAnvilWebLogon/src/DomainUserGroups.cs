@@ -67,15 +67,16 @@ namespace AuthAnvilWebLogon
 				
 				DirectorySearcher discoveredEntity = new DirectorySearcher("objectCategory=Domain");
 
-				SearchResultCollection results = discoveredEntity.FindAll();
-				
-				foreach(SearchResult resultingItem in results)
+				using (SearchResultCollection results = discoveredEntity.FindAll())
 				{
-					ResultPropertyCollection rpc = resultingItem.Properties;
-					
-					foreach(Object rawAdsDomainName in rpc["adspath"])
+					foreach(SearchResult resultingItem in results)
 					{
-						arryDomainList.Add(CreateValidDomainName(rawAdsDomainName.ToString()));
+						ResultPropertyCollection rpc = resultingItem.Properties;
+						
+						foreach(Object rawAdsDomainName in rpc["adspath"])
+						{
+							arryDomainList.Add(CreateValidDomainName(rawAdsDomainName.ToString()));
+						}
 					}
 				}
 			}
@@ -101,6 +102,9 @@ namespace AuthAnvilWebLogon
 			string rgt = strRings[1].Substring(3);
 			
 			string strValidDomainName = lft+"."+rgt;
+			// A name of three or more components, as "DC=corp,DC=example,DC=com", keeps them all.
+			for (int i = 2; i < strRings.Length; i++)
+				strValidDomainName = strValidDomainName + "." + strRings[i].Substring(3);
 
 			return strValidDomainName;
 		}
@@ -148,23 +152,26 @@ namespace AuthAnvilWebLogon
 
 				srcADGroups.Filter = strfltGroup;
 
-				SearchResultCollection adresults = srcADGroups.FindAll();
-				
-				foreach(SearchResult rawADGroupData in adresults)
+				using (SearchResultCollection adresults = srcADGroups.FindAll())
 				{
-					ResultPropertyCollection srpc = rawADGroupData.Properties;
-					
-					foreach(Object rawADGroupDN in srpc["distinguishedname"])
+					foreach(SearchResult rawADGroupData in adresults)
 					{
-						// Each group is bound by its distinguished name to read sAMAccountName;
-						// groups without one are skipped.
-						DirectoryEntry adGroupObjectDN = new DirectoryEntry("LDAP://"+rawADGroupDN);
-						PropertyCollection pc1 = adGroupObjectDN.Properties;
-
-						Object objValue1 = pc1["sAMAccountName"].Value;
-						if(objValue1 != null)
+						ResultPropertyCollection srpc = rawADGroupData.Properties;
+						
+						foreach(Object rawADGroupDN in srpc["distinguishedname"])
 						{
-							arrADGroups.Add( objValue1.ToString() );
+							// Each group is bound by its distinguished name to read sAMAccountName;
+							// groups without one are skipped.
+							using (DirectoryEntry adGroupObjectDN = new DirectoryEntry("LDAP://"+rawADGroupDN))
+							{
+								PropertyCollection pc1 = adGroupObjectDN.Properties;
+
+								Object objValue1 = pc1["sAMAccountName"].Value;
+								if(objValue1 != null)
+								{
+									arrADGroups.Add( objValue1.ToString() );
+								}
+							}
 						}
 					}
 				}
@@ -196,25 +203,28 @@ namespace AuthAnvilWebLogon
 			try
 			{
 				DirectoryEntry esstrDomain = new DirectoryEntry("LDAP://DC="+ strDomain + ",DC=com");
-				// Escaping makes characters such as * match literally instead of acting as
-				// wildcards.
-				DirectorySearcher srcADGroups = new DirectorySearcher("(CN=" + EscapeLdapFilterValue(strGroup) + ")");
+				// The search runs in that domain. Escaping makes characters such as * match
+				// literally instead of acting as wildcards.
+				DirectorySearcher srcADGroups = new DirectorySearcher(esstrDomain, "(CN=" + EscapeLdapFilterValue(strGroup) + ")");
 
-				SearchResultCollection adresults = srcADGroups.FindAll();
-				
-				foreach(SearchResult rawADGroupData in adresults)
+				using (SearchResultCollection adresults = srcADGroups.FindAll())
 				{
-					ResultPropertyCollection srpc = rawADGroupData.Properties;
-					
-					foreach(Object rawADGroupDN in srpc["member"])
+					foreach(SearchResult rawADGroupData in adresults)
 					{
-						DirectoryEntry adGroupObjectDN = new DirectoryEntry("LDAP://"+rawADGroupDN);
-						PropertyCollection pc1 = adGroupObjectDN.Properties;
-
-						Object objValue1 = pc1["sAMAccountName"].Value;
-						if(objValue1 != null)
+						ResultPropertyCollection srpc = rawADGroupData.Properties;
+						
+						foreach(Object rawADGroupDN in srpc["member"])
 						{
-							arrADGroups.Add( objValue1.ToString() );
+							using (DirectoryEntry adGroupObjectDN = new DirectoryEntry("LDAP://"+rawADGroupDN))
+							{
+								PropertyCollection pc1 = adGroupObjectDN.Properties;
+
+								Object objValue1 = pc1["sAMAccountName"].Value;
+								if(objValue1 != null)
+								{
+									arrADGroups.Add( objValue1.ToString() );
+								}
+							}
 						}
 					}
 				}

@@ -9,7 +9,7 @@ namespace AuthAnvilWebLogon
     {
 
 		//This is the main agent software registry key
-		public const string HKLM_RK_AAWEBAGENT = "SOFTWARE\\IxmeRix\\AuthAnvilWebLogon ";
+		public const string HKLM_RK_AAWEBAGENT = "SOFTWARE\\IxmeRix\\AuthAnvilWebLogon";
 		
 		//This is the main configuration registry key.
 		public const string HKLM_SK_AAWEBAGENT_CONFIG = "SOFTWARE\\IxmeRix\\AuthAnvilWebLogon\\Config";

@@ -17,6 +17,8 @@ namespace AuthAnvilWebLogon
             error = "none";
 
             webSiteList = new List<AALogonWebSiteContainer>();
+            // Counted from 0 on each call, so each entry's index is its list position.
+            webSiteIndex = 0;
 
             AALogonWebSiteContainer rootSite = null;
 
@@ -51,6 +53,11 @@ namespace AuthAnvilWebLogon
             catch (Exception e)
             {
                 webSites = null;
+                // A failed site read already left its own message; otherwise this one is handed out.
+                if (error == null)
+                {
+                    error = e.Message;
+                }
             }
         }
 

@@ -100,6 +100,7 @@ namespace AuthAnvilWebLogon
                         GetWebsiteVirtualDirectoryKeys(regCtr.RegistryKeyPath);
                     }
                 }
+                RK.Close();
             }
             // The caller receives the same list instance the static field holds.
             aaWebLogonRegistryKeys = aaWebAgentRegistryList;
@@ -176,6 +177,7 @@ namespace AuthAnvilWebLogon
                         RegIndex++;
                     }
                 }
+                vRK.Close();
             
         }
         /// <summary>
@@ -201,6 +203,7 @@ namespace AuthAnvilWebLogon
                             break;
                     }
                 }
+                SRK.Close();
             }
             // Covers both a missing key and a key without that value.
             if (COMServiceURL == null)//didn't find it, so lets use this "general" default that sets our AuthAnvilSAS correctly
@@ -234,6 +237,7 @@ namespace AuthAnvilWebLogon
                             break;
                     }
                 }
+                RK.Close();
             }
             return guid;
         }
@@ -259,11 +263,17 @@ namespace AuthAnvilWebLogon
                 // A null field becomes one empty entry rather than a missing value.
                 string[] wlistIp = CreateArrayFromStrings(siteKeys.WhiteListedIPs);
 
-                siteKeyRoot.SetValue(GlobalConstants.REGVALNAME_AUTHORIZEDGROUPS, accessGrps, RegistryValueKind.MultiString);
-                siteKeyRoot.SetValue(GlobalConstants.REGVALNAME_SERVICEURL, siteKeys.ServiceURL, RegistryValueKind.String);
-                siteKeyRoot.SetValue(GlobalConstants.REGVALNAME_SESSIONTIEMOUT, siteKeys.SessionTimeOut, RegistryValueKind.String);
-                siteKeyRoot.SetValue(GlobalConstants.REGVALNAME_WHITELISTEDIPS, wlistIp, RegistryValueKind.MultiString);
-                siteKeyRoot.Close();
+                try
+                {
+                    siteKeyRoot.SetValue(GlobalConstants.REGVALNAME_AUTHORIZEDGROUPS, accessGrps, RegistryValueKind.MultiString);
+                    siteKeyRoot.SetValue(GlobalConstants.REGVALNAME_SERVICEURL, siteKeys.ServiceURL, RegistryValueKind.String);
+                    siteKeyRoot.SetValue(GlobalConstants.REGVALNAME_SESSIONTIEMOUT, siteKeys.SessionTimeOut, RegistryValueKind.String);
+                    siteKeyRoot.SetValue(GlobalConstants.REGVALNAME_WHITELISTEDIPS, wlistIp, RegistryValueKind.MultiString);
+                }
+                finally
+                {
+                    siteKeyRoot.Close();
+                }
             
         }
 
@@ -284,18 +294,18 @@ namespace AuthAnvilWebLogon
             if (valueIn != null)
             {
                 string[] parsedMulti = valueIn.Split(";".ToCharArray());
-                int rawCount = parsedMulti.Length;
-                // Sized one short of the split count to drop the empty part after a trailing ';':
-                // "a1;b2;" splits into 3 parts and yields {"a1;", "b2;"}.
-                multiString = new string[rawCount - 1];
+                // Only kept parts take an entry: "a1;b2;", "a1;b2" and "a1;;b2" all yield
+                // {"a1;", "b2;"}.
+                List<string> keptParts = new List<string>();
                 
                 for (int i = 0; i < parsedMulti.Length; i++ )
                 {
-                    // Parts of one character or less are not copied and leave their slot null;
-                    // each kept part gets its ';' back.
+                    // Parts of one character or less are not copied; each kept part gets its ';'
+                    // back.
                     if(parsedMulti[i].Length > 1)
-                    multiString[i] = parsedMulti[i]+";";
+                    keptParts.Add(parsedMulti[i]+";");
                 }
+                multiString = keptParts.ToArray();
             }
             else
             {
@@ -335,6 +345,7 @@ namespace AuthAnvilWebLogon
                 {
                     yRK.DeleteValue(yVal[y].ToString());
                 }
+                yRK.Close();
             }
         }
 
@@ -390,6 +401,7 @@ namespace AuthAnvilWebLogon
                             break;
                     }
                 }
+                RK.Close();
             }
             return regCtr;
         }

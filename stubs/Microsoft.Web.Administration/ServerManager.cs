@@ -14,7 +14,7 @@ using System.Xml.Linq;
 
 namespace Microsoft.Web.Administration
 {
-    public class ServerManager
+    public class ServerManager : IDisposable
     {
         private readonly string applicationHostFile;
         private readonly XDocument applicationHost;
@@ -64,6 +64,13 @@ namespace Microsoft.Web.Administration
             string folder = Path.Combine(PhysicalFolder(directory.PhysicalPath), rest.Substring(directory.Path.TrimEnd('/').Length).TrimStart('/'));
             string file = Path.Combine(folder, "web.config");
             return Open(file, File.Exists(file) ? XDocument.Load(file) : new XDocument(new XElement("configuration")));
+        }
+
+        /// <summary>
+        /// The files are read whole when opened, so no handle is left to release.
+        /// </summary>
+        public void Dispose()
+        {
         }
 
         /// <summary>

@@ -204,11 +204,19 @@ namespace System.DirectoryServices
     /// Searches need a domain controller, and none exists here: FindAll fails as it does on a machine
     /// outside any domain.
     /// </summary>
-    public class DirectorySearcher
+    public class DirectorySearcher : IDisposable
     {
         public DirectorySearcher(string filter)
         {
             Filter = filter;
+        }
+
+        /// <summary>
+        /// The root names the domain to search; with no domain controller, each root fails alike.
+        /// </summary>
+        public DirectorySearcher(DirectoryEntry searchRoot, string filter)
+            : this(filter)
+        {
         }
 
         public string Filter { get; set; }
@@ -217,9 +225,13 @@ namespace System.DirectoryServices
         {
             throw DirectoryNode.NoDomain();
         }
+
+        public void Dispose()
+        {
+        }
     }
 
-    public class SearchResultCollection : IEnumerable
+    public class SearchResultCollection : IEnumerable, IDisposable
     {
         private readonly List<SearchResult> results = new List<SearchResult>();
 
@@ -230,6 +242,10 @@ namespace System.DirectoryServices
         public IEnumerator GetEnumerator()
         {
             return results.GetEnumerator();
+        }
+
+        public void Dispose()
+        {
         }
     }
 

@@ -12,7 +12,8 @@ namespace AAWebLogonUninstaller.Tests
 {
     /// <summary>
     /// Runs the uninstaller's Main on a registry in a temp folder (MONO_REGISTRY_PATH) and a copy of
-    /// the sample metabase whose AAWebLogon.dll entries name the test's current directory.
+    /// the sample metabase whose AAWebLogon.dll entries name the uninstaller's folder, from another
+    /// working directory.
     /// </summary>
     public class UninstallerTests : IDisposable
     {
@@ -32,10 +33,11 @@ namespace AAWebLogonUninstaller.Tests
             string dir = Path.Combine(Root, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Environment.CurrentDirectory = dir;
-            entry = "*,\"" + dir + "\\AAWebLogon.dll\",0,All";
+            string installDir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
+            entry = "*,\"" + installDir + "\\AAWebLogon.dll\",0,All";
             metabase = Path.Combine(dir, "MetaBase.xml");
             string sample = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/System.DirectoryServices/MetaBase.xml"));
-            File.WriteAllText(metabase, sample.Replace("@INSTALLDIR@", dir));
+            File.WriteAllText(metabase, sample.Replace("@INSTALLDIR@", installDir));
             Environment.SetEnvironmentVariable("IIS_METABASE", metabase);
             Registry.LocalMachine.DeleteSubKeyTree(AgentKey, false);
         }
@@ -61,7 +63,7 @@ namespace AAWebLogonUninstaller.Tests
         }
 
         [Fact]
-        public void SiteKeyWithChildKeyStopsTheLoopButTheTreeStillGoes()
+        public void SiteKeyWithChildKeyIsLoggedAndEverySiteStillLosesItsScriptMap()
         {
             Protect("1");
             Protect(@"1\reports");
@@ -69,10 +71,24 @@ namespace AAWebLogonUninstaller.Tests
 
             RunMain();
 
-            // Deleting Config\1 throws because of its child key, so no script map is touched.
-            Assert.Contains(entry, ScriptMaps("/LM/W3SVC/1/ROOT"));
-            Assert.Equal(new[] { entry }, ScriptMaps("/LM/W3SVC/2/ROOT/hr"));
+            // Deleting Config\1 throws because of its child key; that is logged and the loop goes on.
+            Assert.DoesNotContain(entry, ScriptMaps("/LM/W3SVC/1/ROOT"));
+            Assert.Empty(ScriptMaps("/LM/W3SVC/1/ROOT/reports"));
+            Assert.Empty(ScriptMaps("/LM/W3SVC/2/ROOT/hr"));
+            Assert.Contains(@"Config\1 with the following exception", File.ReadAllText("aaWebLog.txt"));
             Assert.Null(Registry.LocalMachine.OpenSubKey(AgentKey));
+        }
+
+        [Fact]
+        public void ListsWithoutTrailingSemicolonOrWithEmptyPiecesAreSaved()
+        {
+            Protect("1", "10.0.0.5;;10.0.0.6", "Administrators;x;Everyone");
+
+            var read = new System.Collections.Generic.List<AAlogonRegistryContainer>();
+            RegistryOperations.ReadALLAAConfigRegistryKeys(out read);
+
+            Assert.Equal("10.0.0.5;10.0.0.6;", read[0].WhiteListedIPs);
+            Assert.Equal("Administrators;Everyone;", read[0].AuthorizedGroups);
         }
 
         [Fact]
@@ -107,15 +123,17 @@ namespace AAWebLogonUninstaller.Tests
         }
 
         /// <summary>
-        /// Writes the key as the wizard does, with empty address and group lists.
+        /// Writes the key as the wizard does, with empty address and group lists unless given.
         /// </summary>
-        private static void Protect(string relativeKey)
+        private static void Protect(string relativeKey, string addresses = null, string groups = null)
         {
             RegistryOperations.CreateWebSiteRegistryKeys(new AAlogonRegistryContainer
             {
                 RegistryKeyPath = GlobalConstants.HKLM_FULLYQUALIFIED_CONFIGPATH + @"\" + relativeKey,
                 ServiceURL = "http://127.0.0.1:1/TokenValidator.asmx",
                 SessionTimeOut = "20",
+                WhiteListedIPs = addresses,
+                AuthorizedGroups = groups,
             });
         }
 

@@ -256,13 +256,14 @@ namespace AuthAnvilConfigurationTool.Tests
             Protect(@"\1", "10.0.0.5;10.0.0.6;", "Administrators;root;");
             Protect(@"\1\reports", null, null);
             Protect(@"\2", "10.0.0.9;", "Everyone;");
+            Protect(@"\2\hr", "10.0.0.7;;10.0.0.8", "Administrators;x;root");
 
             var read = new System.Collections.Generic.List<AAlogonRegistryContainer>();
             RegistryOperations.ReadALLAAConfigRegistryKeys(out read);
 
             string[] names = read.Select(r => r.RegistryKeyPath.Split('\\').Last().ToUpper()).ToArray();
             int site = Array.IndexOf(names, "1");
-            Assert.Equal(new[] { "1", "2", "REPORTS" }, names.OrderBy(n => n).ToArray());
+            Assert.Equal(new[] { "1", "2", "HR", "REPORTS" }, names.OrderBy(n => n).ToArray());
             Assert.Equal("REPORTS", names[site + 1]);
             Assert.Equal("10.0.0.5;10.0.0.6;", read[site].WhiteListedIPs);
             Assert.Equal("Administrators;root;", read[site].AuthorizedGroups);
@@ -270,6 +271,9 @@ namespace AuthAnvilConfigurationTool.Tests
             Assert.Equal("", read[site + 1].WhiteListedIPs);
             Assert.Equal("", read[site + 1].AuthorizedGroups);
             Assert.Equal(read[site].RegistryKeyIndex + 1, read[site + 1].RegistryKeyIndex);
+            int directory = Array.IndexOf(names, "HR");
+            Assert.Equal("10.0.0.7;10.0.0.8;", read[directory].WhiteListedIPs);
+            Assert.Equal("Administrators;root;", read[directory].AuthorizedGroups);
         }
 
         private static void Protect(string relativeKey, string addresses, string groups)

@@ -44,9 +44,6 @@ namespace AuthAnvilConfigurationTool.Tests
 
         public WizardSession(IPrincipal principal = null)
         {
-            // The site list's indexes count on from the last listing in this process; the wizard
-            // expects them to start at 0, as in a fresh run.
-            IISOperations.webSiteIndex = 0;
             thread = new Thread(() =>
             {
                 if (principal != null)

@@ -31,10 +31,13 @@ namespace AuthAnvilWebLogon.Tests
             Environment.SetEnvironmentVariable("AA_WEB_PORT", Port.ToString());
             Environment.SetEnvironmentVariable("AA_FASTCGI_PORT", "19000");
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(run, "registry"));
+            Environment.SetEnvironmentVariable("IIS_APPHOST_CONFIG", Path.Combine(run, "iis/applicationHost.config"));
             // The site root, white-listing 127.0.0.2, for members of Administrators.
             Protect(@"1", "127.0.0.2;", "Administrators;", TokenService, "1", "", "");
             // A virtual directory whose primary service does not answer.
             Protect(@"1\reports", "", "Administrators;", "http://127.0.0.1:1/TokenValidator/TokenValidator.asmx", "1", TokenService, "2");
+            // A virtual directory whose primary service does not answer and that has no secondary.
+            Protect(@"1\images", "", "Administrators;", "http://127.0.0.1:1/TokenValidator/TokenValidator.asmx", "1", "", "");
             // Another site open to everyone.
             Protect(@"2", "", "Everyone;", TokenService, "1", "", "");
             Start("weblogon");

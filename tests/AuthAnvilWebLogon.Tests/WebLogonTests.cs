@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Web;
 using Xunit;
 
@@ -96,6 +98,51 @@ namespace AuthAnvilWebLogon.Tests
             var values = HttpUtility.ParseQueryString(browser.Cookie("AACOOK").Value);
             Assert.Equal("FALSE", values["IsMainSite"]);
             Assert.Equal("/reports", values["CokVal"]);
+        }
+
+        [Fact]
+        public void W2_AFailingServiceCallIsShown()
+        {
+            var browser = new Browser();
+            browser.Get(Logon("http://127.0.0.1:18080/images/a.png")).Submit(Credentials("root", "111111"));
+            Assert.Equal("Unable To Log On", browser.Label("lbl_ErrorTitle"));
+            Assert.StartsWith("An error occurred while logging on", browser.Label("lbl_ErrorText"));
+        }
+
+        [Fact]
+        public void ListsWithoutTrailingSemicolonOrWithEmptyPiecesAreSaved()
+        {
+            RegistryOperations.CreateWebSiteRegistryKeys(new AAlogonRegistryContainer
+            {
+                RegistryKeyPath = GlobalConstants.HKLM_FULLYQUALIFIED_CONFIGPATH + @"\9",
+                ServiceURL = WebLogonHost.TokenService,
+                SessionTimeOut = "20",
+                WhiteListedIPs = "127.0.0.3;;127.0.0.4",
+                AuthorizedGroups = "Administrators;x;Everyone",
+            });
+
+            List<AAlogonRegistryContainer> read;
+            RegistryOperations.ReadALLAAConfigRegistryKeys(out read);
+            AAlogonRegistryContainer written = read.Single(r => r.RegistryKeyPath.EndsWith(@"\9"));
+            Assert.Equal("127.0.0.3;127.0.0.4;", written.WhiteListedIPs);
+            Assert.Equal("Administrators;Everyone;", written.AuthorizedGroups);
+        }
+
+        [Fact]
+        public void SiteIndexesAreListPositionsOnEveryListing()
+        {
+            List<AALogonWebSiteContainer> sites;
+            string error;
+            IISOperations.GetRootWebsites(out sites, out error);
+            IISOperations.GetRootWebsites(out sites, out error);
+            Assert.Equal(Enumerable.Range(0, sites.Count), sites.Select(s => s.WebSiteIndex));
+        }
+
+        [Fact]
+        public void DomainNamesKeepEveryComponent()
+        {
+            MethodInfo create = typeof(DomainUserGroups).GetMethod("CreateValidDomainName", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal("corp.example.com", create.Invoke(new DomainUserGroups(), new object[] { "LDAP://DC=corp,DC=example,DC=com" }));
         }
 
         [Fact]

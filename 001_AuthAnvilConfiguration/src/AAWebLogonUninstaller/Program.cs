@@ -75,16 +75,23 @@ namespace AAWebLogonUninstaller
         {
             try
             {
-                // An exception thrown here ends the loop, and later sites are not processed.
                 // Script map errors are logged inside the call and do not reach this point.
                 for (int i = 0; i < webSiteList.Count; i++)
                 {
                     if (webSiteList[i].IsProtectedSite == true)
                     {
 
-                        // The registry key is deleted before the script map entry. If the deletion
-                        // throws, this site's script map entry is kept.
-                        RegistryOperations.DeleteRegistryEntry(webSiteList[i].RegistryKeyPath);
+                        // The registry key is deleted before the script map entry. A failed
+                        // deletion is logged, and the script map entry and later sites are still
+                        // processed; the key goes with the whole tree afterwards.
+                        try
+                        {
+                            RegistryOperations.DeleteRegistryEntry(webSiteList[i].RegistryKeyPath);
+                        }
+                        catch (System.Exception ex)
+                        {
+                            Logger.WriteToLogFile("DeleteRegistryEntry failed for " + webSiteList[i].RegistryKeyPath + " with the following exception:" + ex.Message);
+                        }
                         IISConfiguration.RemoveWebLogonDllFromSelectedWebsite(webSiteList[i].SiteFullURL);
 
                     }

@@ -19,9 +19,9 @@ namespace AuthAnvilConfiguration
         public static void RemoveWebLogonDllFromSelectedWebsite(string metabasePath)
         {
 
-            // The entry is rebuilt from the current directory, so it matches only when the DLL was
-            // registered with the same directory.
-            string dllPath = System.Environment.CurrentDirectory;
+            // The entry is rebuilt from the uninstaller's own folder, where the DLL was installed
+            // and registered, whatever the working directory.
+            string dllPath = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/');
             dllPath = dllPath + "\\AAWebLogon.dll";
             string weblogonBindings = "ScriptMaps";
             // This must equal the stored ScriptMaps entry exactly, e.g.
@@ -36,18 +36,21 @@ namespace AuthAnvilConfiguration
             {
 
 
-                DirectoryEntry dEntry = new DirectoryEntry(metabasePath);
-                PropertyValueCollection propValues = dEntry.Properties[weblogonBindings];
-             
-                o = weblogonbindings;
-                propValues.Remove(o);
-                dEntry.CommitChanges();
+                using (DirectoryEntry dEntry = new DirectoryEntry(metabasePath))
+                {
+                    PropertyValueCollection propValues = dEntry.Properties[weblogonBindings];
+
+                    o = weblogonbindings;
+                    propValues.Remove(o);
+                    dEntry.CommitChanges();
+                }
             }
 
             catch (Exception ex)
             {
-                // The message is compared as text, and this case is logged as an absent property.
-                if (ex.Message == @"HRESULT 0x80005006")
+                // The message names the HRESULT among other text; this case is logged as an
+                // absent property.
+                if (ex.Message.Contains(@"0x80005006"))
                 {
 
                     Logger.WriteToLogFile(" Property " + weblogonBindings + " does not exist at " + metabasePath);

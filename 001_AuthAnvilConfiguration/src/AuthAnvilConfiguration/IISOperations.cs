@@ -87,7 +87,9 @@ namespace AuthAnvilConfiguration
 
                     }
 
+                    ChildDir.Dispose();
                 }
+                iisEntry.Dispose();
 
 
                 webSites = webSiteList;
@@ -151,7 +153,9 @@ namespace AuthAnvilConfiguration
                     webSiteList.Add(webSite);
                 }
 
+                ChildDir.Dispose();
             }
+            iisEntry.Dispose();
 
 
         }//end method

@@ -118,6 +118,7 @@ namespace AuthAnvilConfiguration
                     } // end if aawebloginstance is not null
 
                 }//end actual key for loop
+                aaWebAgentRegistryKeys.Close();
             }
 
             aaWebLogonRegistryKeys = aaWebAgentRegistryList;
@@ -205,6 +206,7 @@ namespace AuthAnvilConfiguration
                 } // end if aawebloginstance is not null
 
             }//end actual key for loop
+            websiteKeys.Close();
         }
 
         /// <summary>
@@ -236,6 +238,7 @@ namespace AuthAnvilConfiguration
                     }
 
                 }
+                authAnvilCOMKey.Close();
             }
 
             // Falls back to the local TokenValidator address when the key or value is absent.
@@ -263,16 +266,21 @@ namespace AuthAnvilConfiguration
             RegistryKey currentUserKey = Registry.LocalMachine;
             RegistryKey aaWebLogonSiteConfigKey = currentUserKey.CreateSubKey(configKeyPath);
 
-            // Both strings are expected in the ';'-terminated form that
-            // ReadALLAAConfigRegistryKeys builds.
+            // Both strings are ';'-separated, as ReadALLAAConfigRegistryKeys builds them.
             string[] authorizedGroupsArray = CreateArrayFromStrings(siteKeys.AuthorizedGroups);
             string[] whiteListedIpsArray = CreateArrayFromStrings(siteKeys.WhiteListedIPs);
 
-            aaWebLogonSiteConfigKey.SetValue(GlobalConstants.REGVALNAME_AUTHORIZEDGROUPS, authorizedGroupsArray, RegistryValueKind.MultiString);
-            aaWebLogonSiteConfigKey.SetValue(GlobalConstants.REGVALNAME_SERVICEURL, siteKeys.ServiceURL, RegistryValueKind.String);
-            aaWebLogonSiteConfigKey.SetValue(GlobalConstants.REGVALNAME_SESSIONTIEMOUT, siteKeys.SessionTimeOut, RegistryValueKind.String);
-            aaWebLogonSiteConfigKey.SetValue(GlobalConstants.REGVALNAME_WHITELISTEDIPS, whiteListedIpsArray, RegistryValueKind.MultiString);
-            aaWebLogonSiteConfigKey.Close();
+            try
+            {
+                aaWebLogonSiteConfigKey.SetValue(GlobalConstants.REGVALNAME_AUTHORIZEDGROUPS, authorizedGroupsArray, RegistryValueKind.MultiString);
+                aaWebLogonSiteConfigKey.SetValue(GlobalConstants.REGVALNAME_SERVICEURL, siteKeys.ServiceURL, RegistryValueKind.String);
+                aaWebLogonSiteConfigKey.SetValue(GlobalConstants.REGVALNAME_SESSIONTIEMOUT, siteKeys.SessionTimeOut, RegistryValueKind.String);
+                aaWebLogonSiteConfigKey.SetValue(GlobalConstants.REGVALNAME_WHITELISTEDIPS, whiteListedIpsArray, RegistryValueKind.MultiString);
+            }
+            finally
+            {
+                aaWebLogonSiteConfigKey.Close();
+            }
         }
 
         public static void AppendRegistryKeys()
@@ -293,22 +301,22 @@ namespace AuthAnvilConfiguration
             if (valueIn != null)
             {
                 string[] tempArray1 = valueIn.Split(';');
-                int numberOfArrayElements = tempArray1.Length;
-                // The array is one slot shorter than the split pieces, which expects valueIn to
-                // end in ';'. For example, "a;b;" splits into 3 pieces and yields {"a;","b;"}.
-                returnstring = new string[numberOfArrayElements - 1];
+                // Only the pieces that are kept take a slot, so "ab;cd;", "ab;cd" and "ab;;cd" all
+                // yield {"ab;","cd;"}.
+                List<string> keptPieces = new List<string>();
 
                 for (int i = 0; i < tempArray1.Length; i++)
                 {
 
-                    // Pieces of one character or less are not copied, and their slot stays null.
+                    // Pieces of one character or less are not copied.
                     if (tempArray1[i].Length > 1)
                     {
-                        returnstring[i] = tempArray1[i] + @";";
+                        keptPieces.Add(tempArray1[i] + @";");
 
                     }
 
                 }
+                returnstring = keptPieces.ToArray();
             }
 
             else

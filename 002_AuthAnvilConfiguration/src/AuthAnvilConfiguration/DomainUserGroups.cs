@@ -35,12 +35,15 @@ namespace AuthAnvilConfiguration
         private ArrayList GetDomainList()
         {
             ArrayList populatedDomains = new ArrayList();
+            DirectoryEntry rootDse = null;
+            DirectorySearcher searcher = null;
+            SearchResultCollection allDomains = null;
             try
             {
-                DirectoryEntry rootDse = new DirectoryEntry("LDAP://");
+                rootDse = new DirectoryEntry("LDAP://");
                 // The searcher uses its own default root; rootDse is never passed to it.
-                DirectorySearcher searcher = new DirectorySearcher("objectCategory=Domain");
-                SearchResultCollection allDomains = searcher.FindAll();
+                searcher = new DirectorySearcher("objectCategory=Domain");
+                allDomains = searcher.FindAll();
                 foreach (SearchResult searchResult in allDomains)
                 {
                     ResultPropertyCollection rpc = searchResult.Properties;
@@ -51,6 +54,12 @@ namespace AuthAnvilConfiguration
                 }                
             }
             catch (Exception) { }
+            finally
+            {
+                if (allDomains != null) allDomains.Dispose();
+                if (searcher != null) searcher.Dispose();
+                if (rootDse != null) rootDse.Dispose();
+            }
             return populatedDomains;
         }
 
@@ -68,7 +77,9 @@ namespace AuthAnvilConfiguration
                 {
                     listOfGroups.Add(group.Properties["Name"][0].ToString());
                 }
+                group.Dispose();
             }
+            machineName.Dispose();
             return listOfGroups;
         }
         
@@ -88,20 +99,26 @@ namespace AuthAnvilConfiguration
             int flags = Int32.MinValue;
             string strFilter = "(&(objectCategory=group)(groupType:1.2.840.113556.1.4.804:="+ flags.ToString() + "))";
             searchGroups.Filter = strFilter;
-            foreach (SearchResult searchResult in searchGroups.FindAll())
+            using (searchGroups)
+            using (SearchResultCollection results = searchGroups.FindAll())
             {
-                ResultPropertyCollection rpc = searchResult.Properties;
-                // A separate bind per group fetches sAMAccountName; groups without one are
-                // skipped.
-                foreach (object distinguishedName in rpc["distinguishedname"])
+                foreach (SearchResult searchResult in results)
                 {
-                    DirectoryEntry group = new DirectoryEntry("LDAP://" + distinguishedName);
-                    PropertyCollection properties = group.Properties;
-
-                    object sAMAccountName = properties["sAMAccountName"].Value;
-                    if (sAMAccountName != null)
+                    ResultPropertyCollection rpc = searchResult.Properties;
+                    // A separate bind per group fetches sAMAccountName; groups without one are
+                    // skipped.
+                    foreach (object distinguishedName in rpc["distinguishedname"])
                     {
-                        allGroups.Add(sAMAccountName.ToString());
+                        using (DirectoryEntry group = new DirectoryEntry("LDAP://" + distinguishedName))
+                        {
+                            PropertyCollection properties = group.Properties;
+
+                            object sAMAccountName = properties["sAMAccountName"].Value;
+                            if (sAMAccountName != null)
+                            {
+                                allGroups.Add(sAMAccountName.ToString());
+                            }
+                        }
                     }
                 }
             }

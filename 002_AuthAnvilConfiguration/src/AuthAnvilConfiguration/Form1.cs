@@ -1175,8 +1175,9 @@ namespace AuthAnvilConfiguration
             System.Security.Principal.WindowsPrincipal prin = (System.Security.Principal.WindowsPrincipal) System.Threading.Thread.CurrentPrincipal;
 
             // Under User Account Control a process that is not elevated reports false here, so the
-            // wizard has to be started elevated.
-            if (prin.IsInRole("Administrators")){
+            // wizard has to be started elevated. The built-in role is asked for, not the group's
+            // name, which is localized.
+            if (prin.IsInRole(System.Security.Principal.WindowsBuiltInRole.Administrator)){
                 hasAdmin = true;
             }
             else
@@ -1711,10 +1712,18 @@ namespace AuthAnvilConfiguration
                 this.selectedWebsiteIndex = Convert.ToInt16(lv.SelectedItems[i].Tag);
             }
 
-            // This also runs when the selection is cleared. The label then shows the site chosen
-            // before, and Next stays enabled.
-            this.lbl_SelectedProtectedSite.Text = this.webSiteList[this.selectedWebsiteIndex].FriendlyDisplayName;
-            this.EnableNextButton();
+            // This also runs when the selection is cleared; the label is then emptied and Next
+            // disabled until a row is picked again.
+            if (lv.SelectedItems.Count > 0)
+            {
+                this.lbl_SelectedProtectedSite.Text = this.webSiteList[this.selectedWebsiteIndex].FriendlyDisplayName;
+                this.EnableNextButton();
+            }
+            else
+            {
+                this.lbl_SelectedProtectedSite.Text = "";
+                this.DisableNextButton();
+            }
         }
 
         private void wp2_OptB_ExistingSite_ShowFromBack(object sender, System.EventArgs e)
@@ -2548,6 +2557,12 @@ namespace AuthAnvilConfiguration
         private void wp5_AuthorizedGroups_CloseFromBack(object sender, Gui.Wizard.PageEventArgs e)
         {
             e.Page = this.navControl.PreviousPage;
+            // An existing site's groups are reloaded on its next visit; cleared here, they are not
+            // taken for a new site's own choice should the mode change.
+            if (!this.IsNewSite)
+            {
+                this.lst_AllowedGroups.Items.Clear();
+            }
         }
 
         private void wp5_AuthorizedGroups_CloseFromNext(object sender, Gui.Wizard.PageEventArgs e)
@@ -2648,11 +2663,10 @@ namespace AuthAnvilConfiguration
                 }
                 else
                 {
-                    // A child entry's full URL is split on '/'. "Default Web Site/app" gives the
-                    // site "Default Web Site" and the directory "app". Only the first two parts
-                    // are passed.
+                    // A child entry's full URL is split at its first '/'. "Default Web Site/app/dir"
+                    // gives the site "Default Web Site" and the directory "app/dir".
                     String[] delimVal = {"/"};
-                    String [] vDname= this.summaryContainer.SelectedSiteFullUrl.Split(delimVal, StringSplitOptions.None);
+                    String [] vDname= this.summaryContainer.SelectedSiteFullUrl.Split(delimVal, 2, StringSplitOptions.None);
                     Scorpion.IIS7.IIS7_Operations.SetWebLogonHandlerMapping(vDname[0],vDname[1],dllPathName);
                     
                 }
@@ -2684,7 +2698,7 @@ namespace AuthAnvilConfiguration
                     {
                         // Same split as when protecting: part 0 is the site and part 1 the
                         // directory.
-                        String [] splitFullPath = this.webSiteList[this.selectedWebsiteIndex].SiteFullURL.Split(@"/".ToCharArray());
+                        String [] splitFullPath = this.webSiteList[this.selectedWebsiteIndex].SiteFullURL.Split(@"/".ToCharArray(), 2);
                         Scorpion.IIS7.IIS7_Operations.RemoveWebLogonHandlerMapping(splitFullPath[0],splitFullPath[1]);
                         
                     }

@@ -13,7 +13,7 @@ namespace AuthAnvilConfiguration
         /// or values pertaining to whether the AuthAnvil software has been installed
         /// or not.
         /// </summary>
-        public const string HKLM_RK_AAWEBAGENT = @"SOFTWARE\IxmeRix\AuthAnvilWebLogon ";
+        public const string HKLM_RK_AAWEBAGENT = @"SOFTWARE\IxmeRix\AuthAnvilWebLogon";
         public const string HKLM_SK_AAWEBAGENT_CONFIG = @"SOFTWARE\IxmeRix\AuthAnvilWebLogon\Config";
         /// <summary>
         /// Same path as HKLM_SK_AAWEBAGENT_CONFIG plus the 19-character "HKEY_Local_Machine\"

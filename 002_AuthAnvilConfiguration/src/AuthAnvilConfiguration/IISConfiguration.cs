@@ -18,9 +18,10 @@ namespace AuthAnvilConfiguration
             int PropertyNumber = 0;
             ArrayList alret = new ArrayList();
             alret.Add("properties for : " + metabasePath);
+            DirectoryEntry webRoot = null;
             try
             {
-                DirectoryEntry webRoot = new DirectoryEntry(metabasePath);
+                webRoot = new DirectoryEntry(metabasePath);
 
                 PropertyCollection pColl = webRoot.Properties;
 
@@ -50,6 +51,10 @@ namespace AuthAnvilConfiguration
             {
                 return alret;
             }
+            finally
+            {
+                if (webRoot != null) webRoot.Dispose();
+            }
 
 
         }
@@ -70,9 +75,10 @@ namespace AuthAnvilConfiguration
 			// group id left empty, then the display description.
 			string NewIsapiExtension =   "1," + StartupPath + ",1,,AuthAnvil Web Logon Agent";
 
+			DirectoryEntry newWeb = null;
 			try
 			{
-                DirectoryEntry newWeb = new DirectoryEntry(metabasePath);
+                newWeb = new DirectoryEntry(metabasePath);
 
                 PropertyValueCollection ppvc = newWeb.Properties[PropertyName];
 
@@ -88,9 +94,9 @@ namespace AuthAnvilConfiguration
 			}
 			catch(Exception ee)
 			{
-                // Only an exact message match is treated as a missing property; any other wording
-                // falls through to the generic log line.
-                if ("HRESULT 0x80005006" == ee.Message)
+                // A message naming HRESULT 0x80005006 is treated as a missing property; any other
+                // error falls through to the generic log line.
+                if (ee.Message.Contains("0x80005006"))
                 {
                     Logger.WriteToLogFile(" Property " + PropertyName + " does not exist at " + metabasePath);
                 }
@@ -98,6 +104,10 @@ namespace AuthAnvilConfiguration
                 {
                     Logger.WriteToLogFile("Failed in AddSetISAPIExtensionToAllowed with the following exception:" + ee.Message);
                 }
+			}
+			finally
+			{
+				if (newWeb != null) newWeb.Dispose();
 			}
 			
 
@@ -116,10 +126,11 @@ namespace AuthAnvilConfiguration
             // exactly or removal finds nothing.
             string NewScriptMap = "*,\"" + StartupPath + "\",0,All";
 
+			DirectoryEntry newWeb = null;
 			try
 			{
 				
-				DirectoryEntry newWeb = new DirectoryEntry(metabasePath);
+				newWeb = new DirectoryEntry(metabasePath);
 				
 				PropertyValueCollection ppvc = newWeb.Properties[PropertyName];
 
@@ -132,7 +143,7 @@ namespace AuthAnvilConfiguration
 			}
 			catch(Exception ee)
 			{
-                if ("HRESULT 0x80005006" == ee.Message)
+                if (ee.Message.Contains("0x80005006"))
                 {
                     Logger.WriteToLogFile(" Property " + PropertyName + " does not exist at " + metabasePath);
                 }
@@ -140,6 +151,10 @@ namespace AuthAnvilConfiguration
                 {
                     Logger.WriteToLogFile("AddWebLogonDllToSelectedWebsite with the following exception:" + ee.Message);
                 }
+			}
+			finally
+			{
+				if (newWeb != null) newWeb.Dispose();
 			}
 		}
 
@@ -159,10 +174,11 @@ namespace AuthAnvilConfiguration
 
             object objRemove = null;
 
+			DirectoryEntry newWeb = null;
 			try
 			{
 				
-				DirectoryEntry newWeb = new DirectoryEntry(metabasePath);
+				newWeb = new DirectoryEntry(metabasePath);
 				
 				PropertyValueCollection ppvc = newWeb.Properties[PropertyName];
 
@@ -174,7 +190,7 @@ namespace AuthAnvilConfiguration
 			}
 			catch(Exception ee)
 			{
-                if ("HRESULT 0x80005006" == ee.Message)
+                if (ee.Message.Contains("0x80005006"))
                 {
                     Logger.WriteToLogFile(" Property " + PropertyName + " does not exist at " + metabasePath);
                 }
@@ -182,6 +198,10 @@ namespace AuthAnvilConfiguration
                 {
                     Logger.WriteToLogFile("AddWebLogonDllToSelectedWebsite with the following exception:" + ee.Message);
                 }
+			}
+			finally
+			{
+				if (newWeb != null) newWeb.Dispose();
 			}
 		}
 
@@ -211,10 +231,11 @@ namespace AuthAnvilConfiguration
 
             string returnValue = null;
 
+            DirectoryEntry directoryEntry = null;
             try
             {
 
-                DirectoryEntry directoryEntry = new DirectoryEntry(metabasePath);
+                directoryEntry = new DirectoryEntry(metabasePath);
 
                 PropertyValueCollection ppvc = directoryEntry.Properties[PropertyName];
 
@@ -227,7 +248,7 @@ namespace AuthAnvilConfiguration
             }
             catch (Exception ee)
             {
-                if ("HRESULT 0x80005006" == ee.Message)
+                if (ee.Message.Contains("0x80005006"))
                 {
                     Logger.WriteToLogFile(" Property " + PropertyName + " does not exist at " + metabasePath);
                 }
@@ -237,6 +258,10 @@ namespace AuthAnvilConfiguration
                 }
 
                 return returnValue;
+            }
+            finally
+            {
+                if (directoryEntry != null) directoryEntry.Dispose();
             }
         }
 

@@ -8,7 +8,7 @@ namespace AuthAnvilConfiguration
     {
         /// <summary>
         /// Static state shared with the helper methods below; it is rebuilt on each GetRootWebsites
-        /// call, but webSiteIndex keeps counting.
+        /// call, and webSiteIndex counts from 0 again, so each entry's index is its list position.
         /// </summary>
         public static List<AALogonWebSiteContainer> webSiteList;
         public static int webSiteIndex;
@@ -20,6 +20,7 @@ namespace AuthAnvilConfiguration
         public static void GetRootWebsites(out List<AALogonWebSiteContainer> webSites)
         {
             webSiteList = new List<AALogonWebSiteContainer>();
+            webSiteIndex = 0;
             AALogonWebSiteContainer siteContainer = null;
             System.Collections.ArrayList iis7Sites = IIS7_Operations.GetSiteList();
             try
@@ -94,6 +95,9 @@ namespace AuthAnvilConfiguration
         {
             AALogonWebSiteContainer siteContainer = null;
             System.Collections.ArrayList iis7VirtDirsList = IIS7_Operations.GetVirtualDirectoryList(siteName,applicationPath);
+            // A directory's path is relative to its application: "/images" of "/store" is
+            // "/store/images" within the site, "/images" of "/" stays "/images".
+            string applicationPrefix = applicationPath.TrimEnd('/');
             foreach (SiteVirtualDirectoryInfo appNode in iis7VirtDirsList)
             {
                 // The root virtual directory "/" maps to its application or site, which is already
@@ -102,10 +106,10 @@ namespace AuthAnvilConfiguration
                 {
                     siteContainer = new AALogonWebSiteContainer();
                     siteContainer.SiteID = appNode.VirtualDirectoryIndex.ToString();
-                    siteContainer.SiteFullURL = siteName + appNode.VirtualDirectoryPath;
-                    // The key is placed under the site ID rather than under the application, so
-                    // virtual directories of different applications share one level.
-                    siteContainer.RegistryKeyPath = @"HKEY_Local_Machine\SOFTWARE\IxmeRix\AuthAnvilWebLogon\Config\" + siteID + @"\" +appNode.VirtualDirectoryPath.Substring(1);
+                    siteContainer.SiteFullURL = siteName + applicationPrefix + appNode.VirtualDirectoryPath;
+                    // The key is placed under the site ID, one level down like an application's,
+                    // and names the application path too, as in Config\siteID\store/images.
+                    siteContainer.RegistryKeyPath = @"HKEY_Local_Machine\SOFTWARE\IxmeRix\AuthAnvilWebLogon\Config\" + siteID + @"\" + (applicationPrefix + appNode.VirtualDirectoryPath).Substring(1);
                     siteContainer.SiteName = appNode.VirtualDirectoryPath.Substring(1);
                     siteContainer.IsProtectedSite = false;
                     siteContainer.IsMainSite = false;
@@ -113,7 +117,7 @@ namespace AuthAnvilConfiguration
                     siteContainer.IsVirtualDirectory = true;
                     
                     
-                    siteContainer.FriendlyDisplayName = "localhost/" + siteName + "/" + appNode.VirtualDirectoryPath.Substring(1);
+                    siteContainer.FriendlyDisplayName = "localhost/" + siteName + applicationPrefix + appNode.VirtualDirectoryPath;
                     siteContainer.WebSiteIndex = webSiteIndex;
                     webSiteIndex += 1;
                     webSiteList.Add(siteContainer);

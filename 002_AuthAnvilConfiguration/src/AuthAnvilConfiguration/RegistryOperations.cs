@@ -101,6 +101,7 @@ namespace AuthAnvilConfiguration
                             GetWebsiteVirtualDirectoryKeys(aaRegCon.RegistryKeyPath);
                     }
                 }
+                aaLogonConfigKey.Close();
             }
             aaWebLogonRegistryKeys = aaWebAgentRegistryList;
         }
@@ -172,6 +173,7 @@ namespace AuthAnvilConfiguration
                     RegIndex += 1;
                 }
             }
+            webSiteVirtualKeys.Close();
         }
 
         /// <summary>
@@ -196,6 +198,7 @@ namespace AuthAnvilConfiguration
                              break;
                      }
                  }
+                 anvilComKey.Close();
              }
             if (aaServiceURL == null)
             {
@@ -219,14 +222,20 @@ namespace AuthAnvilConfiguration
             RegistryKey sk1 = baseRegeistryKey.CreateSubKey(keyString);
             string[] authedGrps = CreateArrayFromStrings(siteKeys.AuthorizedGroups);
             string[] whiteListIPs = CreateArrayFromStrings(siteKeys.WhiteListedIPs);
-            sk1.SetValue("AuthorizedGroups", authedGrps, RegistryValueKind.MultiString);
-            sk1.SetValue("ServiceUrl", siteKeys.ServiceURL, RegistryValueKind.String);
-            sk1.SetValue("SecondaryServiceUrl", siteKeys.SecondaryServiceURL, RegistryValueKind.String);
-            sk1.SetValue("SiteID", siteKeys.SiteID, RegistryValueKind.String);
-            sk1.SetValue("SecondarySiteID", siteKeys.SecondarySiteID, RegistryValueKind.String);
-            sk1.SetValue("SessionTimeout", siteKeys.SessionTimeOut, RegistryValueKind.String);
-            sk1.SetValue("WhiteListedIps", whiteListIPs, RegistryValueKind.MultiString);
-            sk1.Close();
+            try
+            {
+                sk1.SetValue("AuthorizedGroups", authedGrps, RegistryValueKind.MultiString);
+                sk1.SetValue("ServiceUrl", siteKeys.ServiceURL, RegistryValueKind.String);
+                sk1.SetValue("SecondaryServiceUrl", siteKeys.SecondaryServiceURL, RegistryValueKind.String);
+                sk1.SetValue("SiteID", siteKeys.SiteID, RegistryValueKind.String);
+                sk1.SetValue("SecondarySiteID", siteKeys.SecondarySiteID, RegistryValueKind.String);
+                sk1.SetValue("SessionTimeout", siteKeys.SessionTimeOut, RegistryValueKind.String);
+                sk1.SetValue("WhiteListedIps", whiteListIPs, RegistryValueKind.MultiString);
+            }
+            finally
+            {
+                sk1.Close();
+            }
         }
 
         public static void AppendRegistryKeys()
@@ -242,20 +251,21 @@ namespace AuthAnvilConfiguration
         private static string[] CreateArrayFromStrings(string valueIn)
         {
             // Splits a ';'-joined string into REG_MULTI_SZ entries that each keep a trailing ';'.
-            // For example, "a;b;" splits to {"a","b",""} and gives {"a;","b;"}.
+            // For example, "ab;cd;" splits to {"ab","cd",""} and gives {"ab;","cd;"}; pieces of one
+            // character or less take no entry, so "ab;cd" and "ab;;cd" give the same.
             string[] valuesOut = null;
             if (valueIn != null)
             {
                 string[] tempArray = valueIn.Split(';');
-                int countRemaining = tempArray.Length;
-                valuesOut = new string[(countRemaining - 1)];
+                List<string> keptValues = new List<string>();
                 for (int i = 0; i < tempArray.Length; i++)
                 {
                     if (tempArray[i].Length > 1)
                     {
-                        valuesOut[i] = tempArray[i] + ";";
+                        keptValues.Add(tempArray[i] + ";");
                     }
                 }
+                valuesOut = keptValues.ToArray();
             }
             else
             {
@@ -293,6 +303,7 @@ namespace AuthAnvilConfiguration
                 {
                     aaConfigKey.DeleteValue(deleteValues[i].ToString());
                 }
+                aaConfigKey.Close();
             }
         }
     }

@@ -33,9 +33,10 @@ namespace IxmeRix.Tools.IIS7
             SiteInfo site = null;
             ArrayList siteCollection = null;
 
+            ServerManager serverManager = null;
             try
             {
-                ServerManager serverManager = new ServerManager();
+                serverManager = new ServerManager();
                 SiteCollection siteCol = serverManager.Sites;
                 siteCollection = new ArrayList();
                 // SiteIndex records the position in ServerManager.Sites. The overloads taking an
@@ -59,6 +60,10 @@ namespace IxmeRix.Tools.IIS7
                 // message.
                 error = TempEx.Message;
             }
+            finally
+            {
+                if (serverManager != null) serverManager.Dispose();
+            }
 
             return siteCollection;
         }
@@ -72,9 +77,10 @@ namespace IxmeRix.Tools.IIS7
             ArrayList applicationCollection = null;
             SiteApplicationInfo applicationInfo = null;
 
+            ServerManager serverManager = null;
             try
             {
-                ServerManager serverManager = new ServerManager();
+                serverManager = new ServerManager();
                 SiteCollection siteCol = serverManager.Sites;
                 
                 applicationCollection = new ArrayList();
@@ -102,6 +108,10 @@ namespace IxmeRix.Tools.IIS7
             {
                 string msg = TempEx.Message;
             }
+            finally
+            {
+                if (serverManager != null) serverManager.Dispose();
+            }
             return applicationCollection;
         }
    
@@ -114,9 +124,10 @@ namespace IxmeRix.Tools.IIS7
             ArrayList applicationCollection = null;
             SiteApplicationInfo applicationInfo = null;
             
+            ServerManager serverManager = null;
             try
             {
-                ServerManager serverManager = new ServerManager();
+                serverManager = new ServerManager();
                 SiteCollection siteCol = serverManager.Sites;
                 
                 applicationCollection = new ArrayList();
@@ -136,6 +147,10 @@ namespace IxmeRix.Tools.IIS7
             catch (Exception TempEx)
             {
                 string msg = TempEx.Message;
+            }
+            finally
+            {
+                if (serverManager != null) serverManager.Dispose();
             }
 
             // Null on any failure; an empty list only when the site has no applications.
@@ -157,9 +172,10 @@ namespace IxmeRix.Tools.IIS7
             // methods above.
             ArrayList virtualDirectoryCollection = null;
             SiteVirtualDirectoryInfo virtualDirectoryInfo = null;
+            ServerManager serverManager = null;
             try
             {
-                ServerManager serverManager = new ServerManager();
+                serverManager = new ServerManager();
                 SiteCollection siteCol = serverManager.Sites;
                 
                 virtualDirectoryCollection = new ArrayList();
@@ -183,6 +199,10 @@ namespace IxmeRix.Tools.IIS7
             {
                 string msg = TempEx.Message;
             }
+            finally
+            {
+                if (serverManager != null) serverManager.Dispose();
+            }
             return virtualDirectoryCollection;
         }
 
@@ -194,9 +214,10 @@ namespace IxmeRix.Tools.IIS7
         {
             ArrayList virtualDirectoryCollection = null;
             SiteVirtualDirectoryInfo virtualDirectoryInfo = null;
+            ServerManager serverManager = null;
             try
             {
-                ServerManager serverManager = new ServerManager();
+                serverManager = new ServerManager();
                 SiteCollection siteCol = serverManager.Sites;
                 virtualDirectoryCollection = new ArrayList();
                 for (int i = 0; i < siteCol[iisSiteIndex].Applications[iisApplicationPath].VirtualDirectories.Count; i++)
@@ -217,6 +238,10 @@ namespace IxmeRix.Tools.IIS7
             {
                 string msg = TempEx.Message;
             }
+            finally
+            {
+                if (serverManager != null) serverManager.Dispose();
+            }
             return virtualDirectoryCollection;        
         }
 
@@ -228,9 +253,10 @@ namespace IxmeRix.Tools.IIS7
         {
             ArrayList virtualDirectoryCollection = null;
             SiteVirtualDirectoryInfo virtualDirectoryInfo = null;
+            ServerManager serverManager = null;
             try
             {
-                ServerManager serverManager = new ServerManager();
+                serverManager = new ServerManager();
                 SiteCollection siteCol = serverManager.Sites;
                 virtualDirectoryCollection = new ArrayList();
                 for (int i = 0; i < siteCol[iisSiteName].Applications[iisApplicationPath].VirtualDirectories.Count; i++)
@@ -251,6 +277,10 @@ namespace IxmeRix.Tools.IIS7
             {
                 string msg = TempEx.Message;
             }
+            finally
+            {
+                if (serverManager != null) serverManager.Dispose();
+            }
             return virtualDirectoryCollection;
         }
 
@@ -262,9 +292,10 @@ namespace IxmeRix.Tools.IIS7
         {
             ArrayList virtualDirectoryCollection = null;
             SiteVirtualDirectoryInfo virtualDirectoryInfo = null;
+            ServerManager serverManager = null;
             try
             {
-                ServerManager serverManager = new ServerManager();
+                serverManager = new ServerManager();
                 SiteCollection siteCol = serverManager.Sites;
                 virtualDirectoryCollection = new ArrayList();
                 for (int i = 0; i < siteCol[iisSiteName].Applications[iisApplicationIndex].VirtualDirectories.Count; i++)
@@ -285,6 +316,10 @@ namespace IxmeRix.Tools.IIS7
             {
                 string msg = TempEx.Message;
             }
+            finally
+            {
+                if (serverManager != null) serverManager.Dispose();
+            }
             return virtualDirectoryCollection;
         }
 
@@ -299,25 +334,33 @@ namespace IxmeRix.Tools.IIS7
             // applicationHost.config. Returns false on any exception, and nothing is written then.
             bool returnState = false;
 
+            ServerManager serverManager = null;
             try
             {
-                ServerManager serverManager = new ServerManager();
+                serverManager = new ServerManager();
                 Configuration config = serverManager.GetApplicationHostConfiguration();
                 
                 ConfigurationSection handersSection = config.GetSection("system.webServer/security/isapiCgiRestriction");
                 ConfigurationElementCollection imap = handersSection.GetCollection();
 
-                // A new entry is added on every call, with no check for an existing entry for the
-                // same path. A duplicate path may make the add or the commit throw, and that also
-                // ends as false.
-                ConfigurationElement addElement = imap.CreateElement("add");
-                addElement["path"] = pathToDLL;
-                addElement["allowed"] = true;
-                // groupId and description label the entry in the restriction list, under the same
-                // name the handler mapping uses.
-                addElement["groupId"] = "AuthAnvil";
-                addElement["description"] = "AuthAnvilWebLogon";
-                imap.Add(addElement);
+                // An entry already listed for the same path is set to allowed; otherwise a new
+                // entry is added.
+                ConfigurationElement addElement = FindElement(imap, "add", "path", pathToDLL);
+                if (addElement != null)
+                {
+                    addElement["allowed"] = true;
+                }
+                else
+                {
+                    addElement = imap.CreateElement("add");
+                    addElement["path"] = pathToDLL;
+                    addElement["allowed"] = true;
+                    // groupId and description label the entry in the restriction list, under the
+                    // same name the handler mapping uses.
+                    addElement["groupId"] = "AuthAnvil";
+                    addElement["description"] = "AuthAnvilWebLogon";
+                    imap.Add(addElement);
+                }
                 // Commit to configuration file
                 serverManager.CommitChanges();
                 returnState = true;
@@ -326,6 +369,10 @@ namespace IxmeRix.Tools.IIS7
             {
                 string msg = TempEX.Message;
                 returnState = false;
+            }
+            finally
+            {
+                if (serverManager != null) serverManager.Dispose();
             }
             return returnState;
         }
@@ -351,10 +398,11 @@ namespace IxmeRix.Tools.IIS7
         {
             bool returnState = false;
 
+            ServerManager serverManager = null;
             try
             {
                 Configuration config;
-                ServerManager serverManager = new ServerManager();
+                serverManager = new ServerManager();
                 if (iisVirtualPath != null)
                 {
                     config = serverManager.GetWebConfiguration(iisSiteName, iisVirtualPath);
@@ -369,20 +417,23 @@ namespace IxmeRix.Tools.IIS7
                 ConfigurationElementCollection imap = handersSection.GetCollection();
 
                 // Path "*" and verb "*" send every request at this level through the ISAPI DLL.
-                // requireAccess "None" lets it run without script or execute permission.
-                ConfigurationElement addElement = imap.CreateElement("add");
-                // RemoveWebLogonHandlerMapping finds the entry by this name, so the two must stay
-                // the same.
-                addElement["name"] = "AuthAnvilWebLogon";
-                addElement["path"] = "*";
-                addElement["verb"] = "*";
-                addElement["modules"] = "IsapiModule";
-                addElement["scriptProcessor"] = pathToDLL;
-                addElement["requireAccess"] = "None";
-                // Handlers are matched in list order, so inserting at 0 makes this mapping take
-                // precedence over every inherited mapping. Calling this twice adds a second entry
-                // with the same name, which may make the commit throw.
-                imap.AddAt(0,addElement);
+                // requireAccess "None" lets it run without script or execute permission. A
+                // mapping already there under this name is left in place and counts as success.
+                if (FindElement(imap, "add", "name", "AuthAnvilWebLogon") == null)
+                {
+                    ConfigurationElement addElement = imap.CreateElement("add");
+                    // RemoveWebLogonHandlerMapping finds the entry by this name, so the two must
+                    // stay the same.
+                    addElement["name"] = "AuthAnvilWebLogon";
+                    addElement["path"] = "*";
+                    addElement["verb"] = "*";
+                    addElement["modules"] = "IsapiModule";
+                    addElement["scriptProcessor"] = pathToDLL;
+                    addElement["requireAccess"] = "None";
+                    // Handlers are matched in list order, so inserting at 0 makes this mapping take
+                    // precedence over every inherited mapping.
+                    imap.AddAt(0,addElement);
+                }
                 
                 // Commit to configuration file
                 serverManager.CommitChanges();
@@ -392,6 +443,10 @@ namespace IxmeRix.Tools.IIS7
             {
                 string msg = TempEX.Message;
                 returnState = false;
+            }
+            finally
+            {
+                if (serverManager != null) serverManager.Dispose();
             }
             return returnState;
         }
@@ -408,10 +463,11 @@ namespace IxmeRix.Tools.IIS7
         public static bool RemoveWebLogonHandlerMapping(string iisSiteName, string iisVirtualPath)
         {
             bool returnValue = false;
+            ServerManager serverManager = null;
             try
             {
                 Configuration config;
-                ServerManager serverManager = new ServerManager();
+                serverManager = new ServerManager();
                 if (iisVirtualPath != null)
                 {
                     config = serverManager.GetWebConfiguration(iisSiteName, iisVirtualPath);
@@ -445,6 +501,10 @@ namespace IxmeRix.Tools.IIS7
             {
                 string msg = TempEX.Message;
                 returnValue = false;
+            }
+            finally
+            {
+                if (serverManager != null) serverManager.Dispose();
             }
             return returnValue;           
         }
