@@ -48,7 +48,7 @@ namespace AAWebLogonUninstaller.Tests
         }
 
         [Fact]
-        public void U1_ProtectedEntriesLoseKeyAndScriptMapThenTreeIsDeleted()
+        public void ProtectedEntriesLoseKeyAndScriptMapThenTreeIsDeleted()
         {
             Protect("1");
             Protect(@"2\hr");

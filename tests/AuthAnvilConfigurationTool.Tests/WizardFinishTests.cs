@@ -16,7 +16,7 @@ namespace AuthAnvilConfigurationTool.Tests
         private static readonly string DllPath = Application.StartupPath + @"\AAWebLogon.dll";
 
         [Fact]
-        public void C1_ProtectSiteRootWalkingEveryPage()
+        public void ProtectSiteRootWalkingEveryPage()
         {
             string dir = WizardSession.FreshMachine();
             using (RegistryKey anvil = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\IxmeRix\AnvilCOM"))
@@ -85,7 +85,7 @@ namespace AuthAnvilConfigurationTool.Tests
         }
 
         [Fact]
-        public void C1_ProtectVirtualDirectoryWhenAnotherSiteIsProtected()
+        public void ProtectVirtualDirectoryWhenAnotherSiteIsProtected()
         {
             string dir = WizardSession.FreshMachine();
             Protect(@"\2", "10.1.1.1;", "Everyone;");
@@ -113,7 +113,7 @@ namespace AuthAnvilConfigurationTool.Tests
         }
 
         [Fact]
-        public void C2_EditPrefillsRewritesAndResetsIis()
+        public void EditPrefillsRewritesAndResetsIis()
         {
             WizardSession.FreshMachine();
             Protect(@"\1", "10.0.0.5;10.0.0.6;", "Administrators;root;");
@@ -162,7 +162,7 @@ namespace AuthAnvilConfigurationTool.Tests
         }
 
         [Fact]
-        public void C3_RemoveEmptiesASiteKeyAndDeletesADirectoryKey()
+        public void RemoveEmptiesASiteKeyAndDeletesADirectoryKey()
         {
             string dir = WizardSession.FreshMachine();
             Protect(@"\1", "", "Everyone;");

@@ -14,7 +14,7 @@ namespace AuthAnvilConfigurationTool.Tests
     public class WizardStartTests
     {
         [Fact]
-        public void C0_WelcomeModesSitesAndGroups()
+        public void WelcomeModesSitesAndGroups()
         {
             WizardSession.FreshMachine();
             foreach (string protectedKey in new[] { @"\1\reports", @"\2" })
@@ -57,7 +57,7 @@ namespace AuthAnvilConfigurationTool.Tests
         }
 
         [Fact]
-        public void C4_CancelAsksNoKeepsYesClosesWithNothingWritten()
+        public void CancelAsksNoKeepsYesClosesWithNothingWritten()
         {
             string dir = WizardSession.FreshMachine();
             string config = File.ReadAllText(Path.Combine(dir, "applicationHost.config"));
@@ -80,7 +80,7 @@ namespace AuthAnvilConfigurationTool.Tests
         }
 
         [Fact]
-        public void C5_UserOutsideAdministratorsIsRefused()
+        public void UserOutsideAdministratorsIsRefused()
         {
             WizardSession.FreshMachine();
             var nobody = new WindowsPrincipal(new WindowsIdentity((IntPtr)65534));

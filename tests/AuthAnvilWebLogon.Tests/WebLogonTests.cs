@@ -23,14 +23,14 @@ namespace AuthAnvilWebLogon.Tests
         }
 
         [Fact]
-        public void W3_ErrorPagesShowTheirText()
+        public void ErrorPagesShowTheirText()
         {
             Assert.Equal("UnknownError", new Browser().Get(WebLogonHost.Base + "LogonError.aspx").Label("Label1"));
             Assert.Equal("Web Logon Agent Configuration Error", new Browser().Get(WebLogonHost.Base + "AALogonConfigurationError.aspx").Label("Label1"));
         }
 
         [Fact]
-        public void W1_AnotherHostIsRefused()
+        public void AnotherHostIsRefused()
         {
             Browser browser = new Browser().Get(Logon("http://other.example/default.aspx?page=1"));
             Assert.Equal("/LogonError.aspx", browser.Location);
@@ -38,7 +38,7 @@ namespace AuthAnvilWebLogon.Tests
         }
 
         [Fact]
-        public void W1_WhiteListedAddressGetsCookieAndRedirectOthersTheForm()
+        public void WhiteListedAddressGetsCookieAndRedirectOthersTheForm()
         {
             Browser listed = new Browser("127.0.0.2").Get(Logon(SiteLocation));
             Assert.Equal(HttpStatusCode.Found, listed.Status);
@@ -60,7 +60,7 @@ namespace AuthAnvilWebLogon.Tests
         }
 
         [Fact]
-        public void W2_LogonFormMessagesAndSuccess()
+        public void LogonFormMessagesAndSuccess()
         {
             var browser = new Browser();
             browser.Get(Logon(SiteLocation)).Submit(Credentials("r", "111111"));
@@ -79,7 +79,7 @@ namespace AuthAnvilWebLogon.Tests
         }
 
         [Fact]
-        public void W2_EveryoneAdmitsAnyUserWithTheRightPasscode()
+        public void EveryoneAdmitsAnyUserWithTheRightPasscode()
         {
             var browser = new Browser();
             browser.Get(WebLogonHost.Base + "AALogonLocalHostDefault.aspx?AALoc=" + SiteLocation + "&AASiteNum=2").Submit(Credentials("alice", "333333"));
@@ -87,7 +87,7 @@ namespace AuthAnvilWebLogon.Tests
         }
 
         [Fact]
-        public void W2_SecondaryServiceAndSiteWhenThePrimaryDoesNotAnswer()
+        public void SecondaryServiceAndSiteWhenThePrimaryDoesNotAnswer()
         {
             var browser = new Browser();
             browser.Get(Logon(DirectoryLocation)).Submit(Credentials("root", "111111"));
@@ -101,7 +101,7 @@ namespace AuthAnvilWebLogon.Tests
         }
 
         [Fact]
-        public void W2_AFailingServiceCallIsShown()
+        public void AFailingServiceCallIsShown()
         {
             var browser = new Browser();
             browser.Get(Logon("http://127.0.0.1:18080/images/a.png")).Submit(Credentials("root", "111111"));
