@@ -653,7 +653,7 @@ namespace AuthAnvilWebLogon
             }
             else
             {
-                if (LogonUserA(userName, domain, password, 2, 0, ref token) != 0)
+                if (LogonUserA(userName, domain, password, LOGON32_LOGON_INTERACTIVE, LOGON32_PROVIDER_DEFAULT, ref token) != 0)
                 {
                     if (DuplicateToken(token, 2, ref tokenDuplicate) != 0)
                     {
