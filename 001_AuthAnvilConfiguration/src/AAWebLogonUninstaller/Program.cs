@@ -16,10 +16,8 @@ namespace AAWebLogonUninstaller
 
         static void Main(string[] args)
         {
-            int status = 0;
-
             // 0 means IIS was listed; on 1 no per-site registry keys or script maps are touched.
-            status = PopulateLists();
+            int status = PopulateLists();
            
             if (status == 0)
             {
@@ -50,14 +48,10 @@ namespace AAWebLogonUninstaller
         {
             int status = 0;
 
-            webSiteList = new List<AALogonWebSiteContainer>();
-
             ApplicationController.DetermineWebsiteProtectedState(out webSiteList);
 
             if (webSiteList != null)
             {
-                registryList = new List<AAlogonRegistryContainer>();
-
                 RegistryOperations.ReadALLAAConfigRegistryKeys(out registryList);
             }
             else

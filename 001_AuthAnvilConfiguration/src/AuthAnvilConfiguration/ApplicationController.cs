@@ -17,8 +17,8 @@ namespace AuthAnvilConfiguration
         {
             // A site counts as protected only when a config key with the same path exists and has
             // a ServiceUrl value.
-            List<AALogonWebSiteContainer> webSiteList = new List<AALogonWebSiteContainer>();
-            List<AAlogonRegistryContainer> registryList = new List<AAlogonRegistryContainer>();
+            List<AALogonWebSiteContainer> webSiteList;
+            List<AAlogonRegistryContainer> registryList;
 
             IISOperations.GetRootWebsites(out webSiteList);
             RegistryOperations.ReadALLAAConfigRegistryKeys(out registryList);

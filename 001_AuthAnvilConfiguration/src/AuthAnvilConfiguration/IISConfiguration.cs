@@ -23,12 +23,10 @@ namespace AuthAnvilConfiguration
             // and registered, whatever the working directory.
             string dllPath = System.AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\', '/');
             dllPath = dllPath + "\\AAWebLogon.dll";
-            string weblogonBindings = "ScriptMaps";
+            string propertyName = "ScriptMaps";
             // This must equal the stored ScriptMaps entry exactly, e.g.
             // *,"C:\dir\AAWebLogon.dll",0,All.
-            string weblogonbindings = "*," + "\"" + dllPath + "\"" + ",0,All";
-
-            object o = null; 
+            string scriptMapToRemove = "*," + "\"" + dllPath + "\"" + ",0,All";
 
 
             // Errors are logged and not rethrown, so the caller goes on with the next site.
@@ -38,10 +36,9 @@ namespace AuthAnvilConfiguration
 
                 using (DirectoryEntry dEntry = new DirectoryEntry(metabasePath))
                 {
-                    PropertyValueCollection propValues = dEntry.Properties[weblogonBindings];
+                    PropertyValueCollection propValues = dEntry.Properties[propertyName];
 
-                    o = weblogonbindings;
-                    propValues.Remove(o);
+                    propValues.Remove(scriptMapToRemove);
                     dEntry.CommitChanges();
                 }
             }
@@ -53,7 +50,7 @@ namespace AuthAnvilConfiguration
                 if (ex.Message.Contains(@"0x80005006"))
                 {
 
-                    Logger.WriteToLogFile(" Property " + weblogonBindings + " does not exist at " + metabasePath);
+                    Logger.WriteToLogFile(" Property " + propertyName + " does not exist at " + metabasePath);
 
                 }
 

@@ -22,7 +22,7 @@ namespace AuthAnvilConfiguration
 
             // This must be set before AddVirtualDirectoriesToList runs, since that method appends
             // to it.
-            webSiteList = new List<AALogonWebSiteContainer>(); ;
+            webSiteList = new List<AALogonWebSiteContainer>();
 
             AALogonWebSiteContainer wsContainer = null;
 
