@@ -14,9 +14,9 @@ namespace AuthAnvilConfiguration
         /// </summary>
         public static void DetermineWebsiteProtectedState(out List<AALogonWebSiteContainer> unpdatedWebsiteList)
         {
-            List<AALogonWebSiteContainer> webSites = new List<AALogonWebSiteContainer>();
+            List<AALogonWebSiteContainer> webSites;
             IISOperations.GetRootWebsites(out webSites);
-            List<AAlogonRegistryContainer> aaRegKeyList = new List<AAlogonRegistryContainer>();
+            List<AAlogonRegistryContainer> aaRegKeyList;
             RegistryOperations.ReadALLAAConfigRegistryKeys(out aaRegKeyList);
             // If either list comes back null, no site is marked, and the site list passes through
             // unchanged, possibly as null.

@@ -16,16 +16,12 @@ namespace AuthAnvilConfiguration
         /// </summary>
         public ArrayList GetVisibleDomains()
         {
-            ArrayList securityDomainData = new ArrayList();
-            securityDomainData = GetDomainList();
-            return securityDomainData;
+            return GetDomainList();
         }
 
         public ArrayList GetDomainSecurityGroupsList()
         {
-            ArrayList securityGroupData = new ArrayList();
-            securityGroupData = GetSecurityDomainGroups();
-            return securityGroupData;
+            return GetSecurityDomainGroups();
         }
 
         /// <summary>

@@ -1122,16 +1122,12 @@ namespace AuthAnvilConfiguration
         {
             int returnCode = 0;
             
-            // Populate the lists at initialization
-            webSiteList = new List<AALogonWebSiteContainer>();
-
-            // The out argument replaces the list created above. A null result means the sites
-            // could not be read, and the wizard then exits.
+            // Populate the lists at initialization. A null site list means the sites could not
+            // be read, and the wizard then exits.
             ApplicationController.DetermineWebsiteProtectedState(out webSiteList);
 
             if(webSiteList != null)
             {
-                registryList = new List<AAlogonRegistryContainer>();
                 RegistryOperations.ReadALLAAConfigRegistryKeys(out registryList);
                 // The group combo is filled once here at start-up, not each time the groups page
                 // opens.
@@ -1149,9 +1145,8 @@ namespace AuthAnvilConfiguration
         {
             if(AdminCheck())
             {
-                Int32 returnCode = 0;
                 MainPageInit();
-                returnCode = PopulateLists();
+                Int32 returnCode = PopulateLists();
                 if(returnCode == 1)
                 {
                     // ExitThread ends the message loop that runs this form.
@@ -1269,10 +1264,9 @@ namespace AuthAnvilConfiguration
         {
             ComboBox cb = (ComboBox)sender;
             string vbDisplayName = cb.SelectedItem.ToString();
-            string strIndex = vbDisplayName;
             //Gets the '#02' part of the Display name.
             string[] separator = {"#"};
-            string[] idNumber = strIndex.Split(separator, StringSplitOptions.None);
+            string[] idNumber = vbDisplayName.Split(separator, StringSplitOptions.None);
             // The text after the first '#' must be at least three characters long. The first is
             // skipped and the next two are parsed, so "Site # 07" gives 7.
             string thisIndex = idNumber[1].Substring(1,2);
@@ -1868,7 +1862,7 @@ namespace AuthAnvilConfiguration
                     if(this.registryList[i].RegistryKeyIndex == this.selectedRegContainerIndex)
                     {
                         // put contents of registry (whitelisted ips) into a list first then display that list
-                        String resultValue = this.registryList[i].WhiteListedIPs.ToString();
+                        String resultValue = this.registryList[i].WhiteListedIPs;
                         // Splitting on ';' leaves an empty last entry for the trailing separator.
                         // The length check drops it and any empty gaps.
                         String[] result = resultValue.Split(';');
@@ -1876,7 +1870,7 @@ namespace AuthAnvilConfiguration
                         {
                             if(result[b].Length > 0)
                             {
-                                lst_AllowedIPs.Items.Add(result[b].ToString());
+                                lst_AllowedIPs.Items.Add(result[b]);
                             }
                         }
                     }
@@ -2412,9 +2406,6 @@ namespace AuthAnvilConfiguration
         private void LoadDomainLocations()
         {
             this.btn_AddGroup.Enabled = false;
-            this.domainList = new ArrayList();
-            this.groupList = new ArrayList();
-
             this.dUG = new DomainUserGroups();
             this.domainList = this.dUG.GetVisibleDomains();
 
@@ -2537,7 +2528,7 @@ namespace AuthAnvilConfiguration
                     if(this.registryList[i].RegistryKeyIndex == this.selectedRegContainerIndex)
                     {
                         // put contents of registry into a list first then display that list
-                        String resultValue = this.registryList[i].AuthorizedGroups.ToString();
+                        String resultValue = this.registryList[i].AuthorizedGroups;
                         String[] result = resultValue.Split(';');
                         for (int b=0; b < result.Length; b++)
                         {
@@ -2545,7 +2536,7 @@ namespace AuthAnvilConfiguration
                             // entry after the trailing ';'.
                             if(result[b].Length > 1)
                             {
-                                lst_AllowedGroups.Items.Add(result[b].ToString());
+                                lst_AllowedGroups.Items.Add(result[b]);
                             }
                         }
                     }
@@ -2632,8 +2623,7 @@ namespace AuthAnvilConfiguration
         
         private void wp6_Summary_CloseFromNext(object sender, Gui.Wizard.PageEventArgs e)
         {
-            String dllPathName = null;
-            dllPathName = System.Windows.Forms.Application.StartupPath;
+            String dllPathName = System.Windows.Forms.Application.StartupPath;
             // The handler DLL is expected next to this executable.
             dllPathName += @"\AAWebLogon.dll";
 

@@ -83,10 +83,9 @@ namespace AuthAnvilConfiguration
                 PropertyValueCollection ppvc = newWeb.Properties[PropertyName];
 
                 //Add a new property to the file paths to Web logon DLL
-                object objAddNew = (object)NewIsapiExtension;
                 // Add appends without checking for an existing identical entry, so repeated runs
                 // store duplicates.
-                newWeb.Properties[PropertyName].Add(objAddNew);
+                ppvc.Add(NewIsapiExtension);
 
                 // Nothing reaches the metabase until CommitChanges; an exception before it leaves
                 // the node unchanged.
@@ -135,8 +134,7 @@ namespace AuthAnvilConfiguration
 				PropertyValueCollection ppvc = newWeb.Properties[PropertyName];
 
                 //Add a new property to the file paths to Web logon DLL
-				object objAddNew = (object) NewScriptMap;
-				newWeb.Properties[PropertyName].Add(objAddNew);
+				ppvc.Add(NewScriptMap);
 
 				newWeb.CommitChanges();
 				
@@ -172,8 +170,6 @@ namespace AuthAnvilConfiguration
             string ScriptMapToRemove = "*,\"" + StartupPath + "\",0,All";
 
 
-            object objRemove = null;
-
 			DirectoryEntry newWeb = null;
 			try
 			{
@@ -182,8 +178,7 @@ namespace AuthAnvilConfiguration
 				
 				PropertyValueCollection ppvc = newWeb.Properties[PropertyName];
 
-                objRemove = (object)ScriptMapToRemove;
-				ppvc.Remove(objRemove);
+				ppvc.Remove(ScriptMapToRemove);
 
 				newWeb.CommitChanges();
 				

@@ -50,7 +50,7 @@ namespace AuthAnvilConfiguration
             {
                 // This exact message text means the process lacks administrator rights; in that
                 // case, as on any other failure, webSites comes back null.
-                if (ex.Message.ToString().ToUpper() == "ACCESS IS DENIED.\r\n")
+                if (ex.Message.ToUpper() == "ACCESS IS DENIED.\r\n")
                 {
                     System.Windows.Forms.MessageBox.Show("This application requires Administrator privledges to run -  the application will now exit", "Insufficient Permissions", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
                 }
@@ -73,7 +73,7 @@ namespace AuthAnvilConfiguration
                 {
                     siteContainer = new AALogonWebSiteContainer();
                     siteContainer.SiteID = appNode.ApplicationIndex.ToString();
-                    siteContainer.SiteFullURL = siteName + appNode.ApplicationPath.ToString();
+                    siteContainer.SiteFullURL = siteName + appNode.ApplicationPath;
                     // Substring(1) removes the leading '/', so "/app" becomes key
                     // Config\siteID\app; nested paths keep their inner '/'.
                     siteContainer.RegistryKeyPath = @"HKEY_Local_Machine\SOFTWARE\IxmeRix\AuthAnvilWebLogon\Config\" + siteID + @"\" +  appNode.ApplicationPath.Substring(1);

@@ -18,7 +18,7 @@ namespace AuthAnvilConfiguration
             int foundIpOctets = 0;
             for (int i = 0; i < ipToPanel.Controls.Count; i++)
             {
-                switch (ipToPanel.Controls[i].Name.ToString().ToUpper())
+                switch (ipToPanel.Controls[i].Name.ToUpper())
                 {
                     case "TXT_TOIPFOUR":
                         if(CheckFourthOctet(ipToPanel.Controls[i].Text))
@@ -40,7 +40,7 @@ namespace AuthAnvilConfiguration
             int foundIpOctets = 0;
             for (int i = 0; i < IpFromPanel.Controls.Count; i++)
             {
-                switch (IpFromPanel.Controls[i].Name.ToString().ToUpper())
+                switch (IpFromPanel.Controls[i].Name.ToUpper())
                 {
                     case "TXT_IPONE":
                         if (CheckFirstOctet(IpFromPanel.Controls[i].Text))

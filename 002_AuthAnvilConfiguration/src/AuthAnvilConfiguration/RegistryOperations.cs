@@ -301,7 +301,7 @@ namespace AuthAnvilConfiguration
                 string[] deleteValues = aaConfigKey.GetValueNames();
                 for (int i = 0; i < deleteValues.Length; i++)
                 {
-                    aaConfigKey.DeleteValue(deleteValues[i].ToString());
+                    aaConfigKey.DeleteValue(deleteValues[i]);
                 }
                 aaConfigKey.Close();
             }

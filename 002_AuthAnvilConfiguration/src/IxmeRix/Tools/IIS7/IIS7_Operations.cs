@@ -104,9 +104,8 @@ namespace IxmeRix.Tools.IIS7
                     applicationCollection.Add(applicationInfo);
                 }
             }
-            catch (Exception TempEx)
+            catch (Exception)
             {
-                string msg = TempEx.Message;
             }
             finally
             {
@@ -144,9 +143,8 @@ namespace IxmeRix.Tools.IIS7
                     applicationCollection.Add(applicationInfo);
                 }
             }
-            catch (Exception TempEx)
+            catch (Exception)
             {
-                string msg = TempEx.Message;
             }
             finally
             {
@@ -195,9 +193,8 @@ namespace IxmeRix.Tools.IIS7
                     virtualDirectoryCollection.Add(virtualDirectoryInfo);
                 }
             }
-            catch (Exception TempEx)
+            catch (Exception)
             {
-                string msg = TempEx.Message;
             }
             finally
             {
@@ -234,9 +231,8 @@ namespace IxmeRix.Tools.IIS7
                     virtualDirectoryCollection.Add(virtualDirectoryInfo);
                 }
             }
-            catch (Exception TempEx)
+            catch (Exception)
             {
-                string msg = TempEx.Message;
             }
             finally
             {
@@ -273,9 +269,8 @@ namespace IxmeRix.Tools.IIS7
                     virtualDirectoryCollection.Add(virtualDirectoryInfo);
                 }
             }
-            catch (Exception TempEx)
+            catch (Exception)
             {
-                string msg = TempEx.Message;
             }
             finally
             {
@@ -312,9 +307,8 @@ namespace IxmeRix.Tools.IIS7
                     virtualDirectoryCollection.Add(virtualDirectoryInfo);
                 }
             }
-            catch (Exception TempEx)
+            catch (Exception)
             {
-                string msg = TempEx.Message;
             }
             finally
             {
@@ -365,9 +359,8 @@ namespace IxmeRix.Tools.IIS7
                 serverManager.CommitChanges();
                 returnState = true;
             }
-            catch (Exception TempEX)
+            catch (Exception)
             {
-                string msg = TempEX.Message;
                 returnState = false;
             }
             finally
@@ -439,9 +432,8 @@ namespace IxmeRix.Tools.IIS7
                 serverManager.CommitChanges();
                 returnState = true;
             }
-            catch(Exception TempEX)
+            catch(Exception)
             {
-                string msg = TempEX.Message;
                 returnState = false;
             }
             finally
@@ -497,9 +489,8 @@ namespace IxmeRix.Tools.IIS7
                     returnValue = false;
                 }
             }
-            catch (Exception TempEX)
+            catch (Exception)
             {
-                string msg = TempEX.Message;
                 returnValue = false;
             }
             finally
