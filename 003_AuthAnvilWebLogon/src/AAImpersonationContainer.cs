@@ -50,7 +50,7 @@ namespace AuthAnvilWebLogon
 
             decryptedUserPass = protect.Decrypt(uPass, entropy);
 
-            return System.Text.Encoding.UTF8.GetString(decryptedUserPass);;
+            return System.Text.Encoding.UTF8.GetString(decryptedUserPass);
         }
 
     }

@@ -101,8 +101,7 @@ namespace AuthAnvilWebLogon
                 // additional virtual directory or main site
                 string registryPath = GetRegistryKeyPath(parsedURL, siteNumber);
 
-                AAlogonRegistryContainer theResults = new AAlogonRegistryContainer();
-                theResults = GetRegistryKeys(registryPath);
+                AAlogonRegistryContainer theResults = GetRegistryKeys(registryPath);
 
                 //if the theResults registry key values variable is not null
                 //parse out the white list ips for sessionID match
@@ -116,7 +115,7 @@ namespace AuthAnvilWebLogon
                         {
                             //if the white list ip's are not null, go to method 
                             //IsWhiteListedIP
-                            isWhiteListed = IsWhiteListedIP(theResults.WhiteListedIPs.ToString());
+                            isWhiteListed = IsWhiteListedIP(theResults.WhiteListedIPs);
 
                         if (isWhiteListed == true)
                             {
@@ -130,27 +129,25 @@ namespace AuthAnvilWebLogon
                     }
                 }
             }
-            catch (System.Threading.ThreadAbortException TAE)
+            catch (System.Threading.ThreadAbortException)
             {
                 //suppress the Thread Abort Exceptions that are raised when 
                 //a session is direct from a web site to the side of the AAServer
                 //using the AuthAnvilWebLogon site.
             }
-            catch (Exception generalE)
+            catch (Exception)
             {
 
-                string errorMessage = @"If you see this message when navigating directly to the AuthAnvil Web Logon site. The site is configured correctly";
-                Session["ErrorMessage"] = errorMessage;
+                Session["ErrorMessage"] = @"If you see this message when navigating directly to the AuthAnvil Web Logon site. The site is configured correctly";
                 Response.Redirect("LogonError.aspx");
             }
         }
 
         private void GetAllQueryStrings()
         {
-            NameValueCollection logonParams = new NameValueCollection();
             nvc_ExtraQueryStrings = new NameValueCollection();
 
-            logonParams = Request.QueryString;
+            NameValueCollection logonParams = Request.QueryString;
 
             foreach (string loc in logonParams)
             {
@@ -214,7 +211,7 @@ namespace AuthAnvilWebLogon
             aaCook.Values["IsMainSite"] = isMainSite.ToString().ToUpper();
             
             aaCook.Values["SessionID"] = sessionID.ToString();
-            aaCook.Values["CokVal"] = cookieURL.ToString();
+            aaCook.Values["CokVal"] = cookieURL;
             aaCook.Values["Exp"] = sessionTimeOut.ToString();
             aaCook.Values["ExpTime"] = curDate.ToString();
 
@@ -249,8 +246,7 @@ namespace AuthAnvilWebLogon
         {
             string parsedString = rawURLFromQueryString.Substring(8);
             char[] delimiterChars = { '/' };
-            string stringToParse = parsedString;
-            string[] words = stringToParse.Split(delimiterChars);
+            string[] words = parsedString.Split(delimiterChars);
 
             return words[1];
         }
@@ -287,8 +283,7 @@ namespace AuthAnvilWebLogon
 
             string errorMessage;
 
-            AAImpersonationContainer impUser = new AAImpersonationContainer();
-            impUser = RegistryOperations.ReadImpUserRegKeys();
+            AAImpersonationContainer impUser = RegistryOperations.ReadImpUserRegKeys();
 
             if (impUser != null)
             {
@@ -331,12 +326,12 @@ namespace AuthAnvilWebLogon
             string password = txt_Password.Text;
             int siteNumber = 1;
 
-            ArrayList adGroups = new ArrayList();
+            ArrayList adGroups;
 
             string registryPath = GetRegistryKeyPath(parsedURL, this.siteNumber);
 
             // reads the registry values for the specific registry path read from above
-            AAlogonRegistryContainer theResults = new AAlogonRegistryContainer();
+            AAlogonRegistryContainer theResults;
             try
             {
                 theResults = GetRegistryKeys(registryPath);
@@ -350,7 +345,7 @@ namespace AuthAnvilWebLogon
                         if (password.Length > 0)
                         {
                             //get the groups & user membership information
-                            string adWhiteList = theResults.AuthorizedGroups.ToString();
+                            string adWhiteList = theResults.AuthorizedGroups;
 
                             char[] groupDelimiter = { ';' };
                             string[] adWhiteListGroups = adWhiteList.Split(groupDelimiter);
@@ -436,12 +431,12 @@ namespace AuthAnvilWebLogon
                     lbl_ErrorText.Text = "This error is most likely due an invalid configuration.Please rerun the configuration wizard";
                 }
             }
-            catch (NullReferenceException ex)
+            catch (NullReferenceException)
             {
                 Session["ErrorMessage"] = errorMessage;
                 Response.Redirect("LogonError.aspx");
             }
-            catch (Exception unknownE)
+            catch (Exception)
             {
                 // Any other failure, such as a service that cannot be called, is shown to the user.
                 lbl_ErrorTitle.Text = "Unable To Log On";
@@ -479,11 +474,9 @@ namespace AuthAnvilWebLogon
         private bool IsUserMemberOfAuthorizedGroup(string[] groupListArray, ArrayList adParsedUsersGroups, string userName)
         {
             DomainUserGroups domainUserGroups = new DomainUserGroups();
-            StringCollection groupMembers = new StringCollection();
-            ArrayList memberInfo = new ArrayList();
-            string domainName = "Unknown";
-
-            domainName = domainUserGroups.GetDomainTwo();
+            StringCollection groupMembers;
+            ArrayList memberInfo;
+            string domainName = domainUserGroups.GetDomainTwo();
 
             bool isMember = false;
 
@@ -507,8 +500,7 @@ namespace AuthAnvilWebLogon
                         if (groupMembers.Count == 0)
                         {
                             // check to see if the group is a local machine group
-                            memberInfo = new ArrayList();
-                            memberInfo = domainUserGroups.GetLocalGroupMembersNew(System.Environment.MachineName.ToString(), groupListEntry);
+                            memberInfo = domainUserGroups.GetLocalGroupMembersNew(System.Environment.MachineName, groupListEntry);
 
                             for (int x = 0; x < memberInfo.Count; x++)
                             {
@@ -550,7 +542,7 @@ namespace AuthAnvilWebLogon
 
             AAlogonRegistryContainer registryKeys = new AAlogonRegistryContainer();
 
-            List<AAlogonRegistryContainer> registryKeyList = new List<AAlogonRegistryContainer>();
+            List<AAlogonRegistryContainer> registryKeyList;
 
             RegistryOperations.ReadALLAAConfigRegistryKeys(out registryKeyList);
 
@@ -578,9 +570,7 @@ namespace AuthAnvilWebLogon
             string readyGroupEntry = null;
 
             ArrayList theMemberGroups = new ArrayList();
-            ArrayList unParsedGroups = new ArrayList();
-
-            unParsedGroups = GetADUserGroups(userName);
+            ArrayList unParsedGroups = GetADUserGroups(userName);
 
             if (unParsedGroups != null)
             {
@@ -613,8 +603,7 @@ namespace AuthAnvilWebLogon
 
             try
             {
-                AAImpersonationContainer impUser = new AAImpersonationContainer();
-                impUser = RegistryOperations.ReadImpUserRegKeys();
+                AAImpersonationContainer impUser = RegistryOperations.ReadImpUserRegKeys();
 
                 if (impUser != null)
                 {

@@ -22,22 +22,18 @@ namespace AuthAnvilWebLogon
 		// 1) List Domains the logged in user can access
 		public ArrayList GetVisibleDomains()
 		{
-			ArrayList arrResults = new ArrayList();
-			arrResults = GetDomainList();
-			return arrResults;
+			return GetDomainList();
 		}
 		// 2) List Security Groups in the domain
 		public ArrayList GetDomainSecurityGroupsList()
 		{
-			ArrayList arrResults = new ArrayList();
-			arrResults = GetSecurityDomainGroups();
-			return arrResults;
+			return GetSecurityDomainGroups();
 		}
 		// 3) Get the domain from a machine perspective.
 
 		public string GetDomainTwo()
 		{
-			string machineName = System.Environment.MachineName.ToString();
+			string machineName = System.Environment.MachineName;
 			string domainToReturn = null;
 			string ipath = "Win32_ComputerSystem.Name='" + machineName + "'";
 			using (ManagementObject m = new ManagementObject(ipath))
@@ -96,8 +92,7 @@ namespace AuthAnvilWebLogon
 		private string CreateValidDomainName(string rawAdsDomainName)
 		{
 			string strTrimEnd = rawAdsDomainName.Substring(7); // need to cut off the "LDAP://" in the string
-			string strTempName = strTrimEnd;
-			string [] strRings = strTempName.Split(new char[]{','});
+			string [] strRings = strTrimEnd.Split(new char[]{','});
 			string lft = strRings[0].Substring(3);
 			string rgt = strRings[1].Substring(3);
 			

@@ -73,7 +73,7 @@ namespace AuthAnvilWebLogon
                 {
                     site = new AALogonWebSiteContainer();
                     site.SiteID = appl.ApplicationIndex.ToString();
-                    site.SiteFullURL = siteName + appl.ApplicationPath.ToString();
+                    site.SiteFullURL = siteName + appl.ApplicationPath;
 
                     site.RegistryKeyPath = @"HKEY_Local_Machine\SOFTWARE\IxmeRix\AuthAnvilWebLogon\Config\" + siteID + @"\" + appl.ApplicationPath.Substring(1);
 

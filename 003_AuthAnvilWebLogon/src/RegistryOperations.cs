@@ -343,7 +343,7 @@ namespace AuthAnvilWebLogon
                 string[] yVal = yRK.GetValueNames();
                 for (int y = 0; y < yVal.Length; y++)
                 {
-                    yRK.DeleteValue(yVal[y].ToString());
+                    yRK.DeleteValue(yVal[y]);
                 }
                 yRK.Close();
             }
