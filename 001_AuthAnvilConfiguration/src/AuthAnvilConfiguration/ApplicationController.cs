@@ -12,8 +12,8 @@ namespace AuthAnvilConfiguration
         /// <summary>
         /// This method is responsible for setting an IIS website as having already been protected. 
         /// </summary>
-        /// <param name="unpdatedWebsiteList"></param>
-        public static void DetermineWebsiteProtectedState(out List<AALogonWebSiteContainer> unpdatedWebsiteList)
+        /// <param name="updatedWebsiteList"></param>
+        public static void DetermineWebsiteProtectedState(out List<AALogonWebSiteContainer> updatedWebsiteList)
         {
             // A site counts as protected only when a config key with the same path exists and has
             // a ServiceUrl value.
@@ -44,7 +44,7 @@ namespace AuthAnvilConfiguration
             }
 
             // This is null when IIS listing failed, and callers take null as failure.
-            unpdatedWebsiteList = webSiteList;
+            updatedWebsiteList = webSiteList;
 
         } // end determine which online websites are protected and which are not.
 

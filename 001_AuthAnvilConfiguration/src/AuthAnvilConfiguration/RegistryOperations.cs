@@ -263,8 +263,8 @@ namespace AuthAnvilConfiguration
             // CreateSubKey opens the key when it already exists, so these values overwrite the old
             // ones.
             string configKeyPath = siteKeys.RegistryKeyPath.Substring(19);
-            RegistryKey currentUserKey = Registry.LocalMachine;
-            RegistryKey aaWebLogonSiteConfigKey = currentUserKey.CreateSubKey(configKeyPath);
+            RegistryKey localMachineKey = Registry.LocalMachine;
+            RegistryKey aaWebLogonSiteConfigKey = localMachineKey.CreateSubKey(configKeyPath);
 
             // Both strings are ';'-separated, as ReadALLAAConfigRegistryKeys builds them.
             string[] authorizedGroupsArray = CreateArrayFromStrings(siteKeys.AuthorizedGroups);
@@ -338,9 +338,9 @@ namespace AuthAnvilConfiguration
             // This strips the 19-character hive prefix from a path taken from RegistryKey.Name or
             // built by IISOperations.
             string tempRegString = regPath.Substring(19);
-            RegistryKey currentUserKey = Registry.LocalMachine;
+            RegistryKey localMachineKey = Registry.LocalMachine;
             // DeleteSubKey removes only this key and throws when it still has child keys.
-            currentUserKey.DeleteSubKey(tempRegString);
+            localMachineKey.DeleteSubKey(tempRegString);
         }
 
 
@@ -349,10 +349,10 @@ namespace AuthAnvilConfiguration
         /// </summary>
         public static void DeleteWebLogonMain()
         {
-            RegistryKey currentUserKey = Registry.LocalMachine;
+            RegistryKey localMachineKey = Registry.LocalMachine;
             // DeleteSubKeyTree removes the root key together with Config and every site key
             // beneath it.
-            currentUserKey.DeleteSubKeyTree(GlobalConstants.HKLM_RK_AAWEBAGENT);
+            localMachineKey.DeleteSubKeyTree(GlobalConstants.HKLM_RK_AAWEBAGENT);
         }
 
     }//end class
