@@ -334,26 +334,26 @@ namespace IxmeRix.Tools.IIS7
                 serverManager = new ServerManager();
                 Configuration config = serverManager.GetApplicationHostConfiguration();
                 
-                ConfigurationSection handersSection = config.GetSection("system.webServer/security/isapiCgiRestriction");
-                ConfigurationElementCollection imap = handersSection.GetCollection();
+                ConfigurationSection restrictionSection = config.GetSection("system.webServer/security/isapiCgiRestriction");
+                ConfigurationElementCollection restrictions = restrictionSection.GetCollection();
 
                 // An entry already listed for the same path is set to allowed; otherwise a new
                 // entry is added.
-                ConfigurationElement addElement = FindElement(imap, "add", "path", pathToDLL);
+                ConfigurationElement addElement = FindElement(restrictions, "add", "path", pathToDLL);
                 if (addElement != null)
                 {
                     addElement["allowed"] = true;
                 }
                 else
                 {
-                    addElement = imap.CreateElement("add");
+                    addElement = restrictions.CreateElement("add");
                     addElement["path"] = pathToDLL;
                     addElement["allowed"] = true;
                     // groupId and description label the entry in the restriction list, under the
                     // same name the handler mapping uses.
                     addElement["groupId"] = "AuthAnvil";
                     addElement["description"] = "AuthAnvilWebLogon";
-                    imap.Add(addElement);
+                    restrictions.Add(addElement);
                 }
                 // Commit to configuration file
                 serverManager.CommitChanges();
@@ -406,15 +406,15 @@ namespace IxmeRix.Tools.IIS7
                     config = serverManager.GetWebConfiguration(iisSiteName);
                 }
 
-                ConfigurationSection handersSection = config.GetSection("system.webServer/handlers");
-                ConfigurationElementCollection imap = handersSection.GetCollection();
+                ConfigurationSection handlersSection = config.GetSection("system.webServer/handlers");
+                ConfigurationElementCollection handlers = handlersSection.GetCollection();
 
                 // Path "*" and verb "*" send every request at this level through the ISAPI DLL.
                 // requireAccess "None" lets it run without script or execute permission. A
                 // mapping already there under this name is left in place and counts as success.
-                if (FindElement(imap, "add", "name", "AuthAnvilWebLogon") == null)
+                if (FindElement(handlers, "add", "name", "AuthAnvilWebLogon") == null)
                 {
-                    ConfigurationElement addElement = imap.CreateElement("add");
+                    ConfigurationElement addElement = handlers.CreateElement("add");
                     // RemoveWebLogonHandlerMapping finds the entry by this name, so the two must
                     // stay the same.
                     addElement["name"] = "AuthAnvilWebLogon";
@@ -425,7 +425,7 @@ namespace IxmeRix.Tools.IIS7
                     addElement["requireAccess"] = "None";
                     // Handlers are matched in list order, so inserting at 0 makes this mapping take
                     // precedence over every inherited mapping.
-                    imap.AddAt(0,addElement);
+                    handlers.AddAt(0,addElement);
                 }
                 
                 // Commit to configuration file
@@ -469,17 +469,17 @@ namespace IxmeRix.Tools.IIS7
                     config = serverManager.GetWebConfiguration(iisSiteName);
                 }
 
-                ConfigurationSection handersSection = config.GetSection("system.webServer/handlers");
-                ConfigurationElementCollection imap = handersSection.GetCollection();
+                ConfigurationSection handlersSection = config.GetSection("system.webServer/handlers");
+                ConfigurationElementCollection handlers = handlersSection.GetCollection();
                 // Looks for the entry by name without regard to case, and removes only the first
                 // match.
-                ConfigurationElement removeElement = FindElement(imap, "add",
+                ConfigurationElement removeElement = FindElement(handlers, "add",
                 "name", "AuthAnvilWebLogon");
                 if (removeElement != null)
                 {
                     // Removing an entry inherited from a parent level may be recorded as a remove
                     // element rather than a deletion.
-                    imap.Remove(removeElement);
+                    handlers.Remove(removeElement);
                     // Commit to configuration file
                     serverManager.CommitChanges();
                     returnValue = true;
