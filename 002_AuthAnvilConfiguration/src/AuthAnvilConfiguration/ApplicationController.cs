@@ -12,7 +12,7 @@ namespace AuthAnvilConfiguration
         /// case-insensitively, and a non-null ServiceURL. Every site starts unprotected and no flag
         /// is ever cleared.
         /// </summary>
-        public static void DetermineWebsiteProtectedState(out List<AALogonWebSiteContainer> unpdatedWebsiteList)
+        public static void DetermineWebsiteProtectedState(out List<AALogonWebSiteContainer> updatedWebsiteList)
         {
             List<AALogonWebSiteContainer> webSites;
             IISOperations.GetRootWebsites(out webSites);
@@ -37,7 +37,7 @@ namespace AuthAnvilConfiguration
                     }
                 }
             }
-            unpdatedWebsiteList = webSites;
+            updatedWebsiteList = webSites;
         }
         #endregion
     }

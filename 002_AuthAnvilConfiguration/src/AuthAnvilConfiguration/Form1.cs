@@ -119,7 +119,7 @@ namespace AuthAnvilConfiguration
         
             private ArrayList domainList = null;
             private ArrayList groupList = null;
-            private DomainUserGroups dUG = null;
+            private DomainUserGroups domainUserGroups = null;
 
             private bool moveFocus = false;
             /// <summary>
@@ -127,7 +127,7 @@ namespace AuthAnvilConfiguration
             /// moves or an octet fails.
             /// </summary>
             private int moveFocusNext = 0;
-            private bool addButttonClicked = false;
+            private bool addButtonClicked = false;
         #endregion  //end consts
 
         #region Constructor and Deconstructor
@@ -1592,7 +1592,7 @@ namespace AuthAnvilConfiguration
             this.summaryContainer.RegKeypath = this.GetWebsiteRegistryKeyFromSelectedWebsiteID(this.selectedWebsiteIndex);
 
             this.summaryContainer.SelectedSiteFullUrl = this.GetWebsiteFullUrlFromSelectedWebsiteIndex(this.selectedWebsiteIndex);
-            this.summaryContainer.IsMainSIte = this.isSiteMainSite(this.selectedWebsiteIndex);
+            this.summaryContainer.IsMainSite = this.isSiteMainSite(this.selectedWebsiteIndex);
            
         }
 
@@ -1738,7 +1738,7 @@ namespace AuthAnvilConfiguration
             e.Page = this.navControl.NextPage;
             this.summaryContainer.RegKeypath = this.GetWebsiteRegistryKeyFromSelectedWebsiteID(this.selectedWebsiteIndex);
             this.summaryContainer.SelectedSiteFullUrl = this.GetWebsiteFullUrlFromSelectedWebsiteIndex(this.selectedWebsiteIndex);
-            this.summaryContainer.IsMainSIte = this.isSiteMainSite(this.selectedWebsiteIndex);
+            this.summaryContainer.IsMainSite = this.isSiteMainSite(this.selectedWebsiteIndex);
         
             
 
@@ -1927,7 +1927,7 @@ namespace AuthAnvilConfiguration
             // Raised for the length of this method so that the Clear calls below skip the
             // validation, tooltips and focus moves in the octet handlers. Each Clear fires
             // TextChanged on its box. The flag is lowered again at the end on every path.
-            this.addButttonClicked = true;
+            this.addButtonClicked = true;
 
             IPList = this.txt_IPOne.Text + "." + this.txt_IPTwo.Text + "." + this.txt_IPThree.Text + "." + this.txt_IPFour.Text;
             
@@ -2020,7 +2020,7 @@ namespace AuthAnvilConfiguration
             {
                 MessageBox.Show("IP address: " + IPList + " already exists in allowed IP address list", "Duplicate IP Address Detected", MessageBoxButtons.OK,MessageBoxIcon.Warning);
             }
-            this.addButttonClicked = false;
+            this.addButtonClicked = false;
         }
 
         private void btn_RemoveIp_Click(object sender, System.EventArgs e)
@@ -2054,7 +2054,7 @@ namespace AuthAnvilConfiguration
         /// </summary>
         private void txt_IPOne_TextChanged(object sender, System.EventArgs e)
         {
-            if(!this.addButttonClicked)
+            if(!this.addButtonClicked)
             {
                 string result =null;
                 bool addButtonEnabled = false;
@@ -2116,7 +2116,7 @@ namespace AuthAnvilConfiguration
         /// </summary>
         private void txt_IPTwo_TextChanged(object sender, System.EventArgs e)
         {
-             if (!this.addButttonClicked)
+             if (!this.addButtonClicked)
              {
                 string result =null;
                 bool addButtonEnabled = false;
@@ -2198,7 +2198,7 @@ namespace AuthAnvilConfiguration
 
         private void txt_IPThree_TextChanged(object sender, System.EventArgs e)
         {
-             if (!this.addButttonClicked)
+             if (!this.addButtonClicked)
              {
                 string result =null;
                 bool addButtonEnabled = false;
@@ -2282,7 +2282,7 @@ namespace AuthAnvilConfiguration
         /// </summary>
         private void txt_IPFour_TextChanged(object sender, System.EventArgs e)
         {
-             if (!this.addButttonClicked)
+             if (!this.addButtonClicked)
              {
                 string result =null;
                 bool addButtonEnabled = false;
@@ -2334,7 +2334,7 @@ namespace AuthAnvilConfiguration
 
         private void txt_ToIpFour_TextChanged(object sender, System.EventArgs e)
         {
-             if (!this.addButttonClicked)
+             if (!this.addButtonClicked)
              {
                 string result =null;
                 bool addButtonEnabled = false;
@@ -2406,20 +2406,20 @@ namespace AuthAnvilConfiguration
         private void LoadDomainLocations()
         {
             this.btn_AddGroup.Enabled = false;
-            this.dUG = new DomainUserGroups();
-            this.domainList = this.dUG.GetVisibleDomains();
+            this.domainUserGroups = new DomainUserGroups();
+            this.domainList = this.domainUserGroups.GetVisibleDomains();
 
             // Domain security groups are offered when any domain is visible, otherwise local
             // groups.
             if(this.domainList.Count >0)
             {
                 this.loadDomainGroups= true;
-                this.groupList = this.dUG.GetDomainSecurityGroupsList();
+                this.groupList = this.domainUserGroups.GetDomainSecurityGroupsList();
             }
             else
             {
                 this.loadDomainGroups = false;
-                this.groupList = this.dUG.getLocalGroups();
+                this.groupList = this.domainUserGroups.getLocalGroups();
             }
             
             // Groups are added by their ToString() text.
@@ -2644,7 +2644,7 @@ namespace AuthAnvilConfiguration
                 // reset is offered.
                 RegistryOperations.CreateWebSiteRegistryKeys(configContainer);
                 
-                if(this.summaryContainer.IsMainSIte == true)
+                if(this.summaryContainer.IsMainSite == true)
                 {
                     /* requires the DLL Handler Maps to be set first, otherwise when apply changes is clicked 
                      * a http://ServerNameOrIp/handlername.dll error shows up*/
@@ -2679,7 +2679,7 @@ namespace AuthAnvilConfiguration
                     // summaryContainer.
                     RegistryOperations.DeleteRegistryEntry(this.webSiteList[this.selectedWebsiteIndex].RegistryKeyPath);
                     
-                    if(this.summaryContainer.IsMainSIte == true)
+                    if(this.summaryContainer.IsMainSite == true)
                     {
                         //dosent matter if there are vd slashes as its a main site
                         Scorpion.IIS7.IIS7_Operations.RemoveWebLogonHandlerMapping(this.webSiteList[this.selectedWebsiteIndex].SiteName);

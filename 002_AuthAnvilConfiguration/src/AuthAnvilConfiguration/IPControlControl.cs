@@ -14,7 +14,7 @@ namespace AuthAnvilConfiguration
         //This component is used to validate the text to IP of the IPControlControl object for row deletion.
         public static bool IsValidToIP(Panel ipToPanel)
         {
-            bool validLastTwoOctets = false;
+            bool isValid = false;
             int foundIpOctets = 0;
             for (int i = 0; i < ipToPanel.Controls.Count; i++)
             {
@@ -27,16 +27,16 @@ namespace AuthAnvilConfiguration
                 }
             }
             if (foundIpOctets > 0)
-            { validLastTwoOctets = true; }
+            { isValid = true; }
             else
-            { validLastTwoOctets = false; }
-            return validLastTwoOctets;
+            { isValid = false; }
+            return isValid;
         }
 
         // This component is used to validate the 'from' IP address
         public static bool IsValidFromIP(Panel IpFromPanel)
         {
-            bool validLastTwoOctets = false;
+            bool isValid = false;
             int foundIpOctets = 0;
             for (int i = 0; i < IpFromPanel.Controls.Count; i++)
             {
@@ -61,10 +61,10 @@ namespace AuthAnvilConfiguration
                 }
             }
             if (foundIpOctets > 3)
-            { validLastTwoOctets = true; }
+            { isValid = true; }
             else
-            { validLastTwoOctets = false; }
-            return validLastTwoOctets;
+            { isValid = false; }
+            return isValid;
         }
 
         /// <summary>

@@ -216,25 +216,25 @@ namespace AuthAnvilConfiguration
             // RegistryKeyPath must begin with the 19-character "HKEY_Local_Machine\" prefix, as
             // built in IISOperations, or the wrong path is created.
             string keyString = siteKeys.RegistryKeyPath.Substring(19);
-            RegistryKey baseRegeistryKey = Registry.LocalMachine;
+            RegistryKey localMachineKey = Registry.LocalMachine;
             // CreateSubKey opens the key if it already exists, so this both creates and updates a
             // location's settings.
-            RegistryKey sk1 = baseRegeistryKey.CreateSubKey(keyString);
+            RegistryKey siteKey = localMachineKey.CreateSubKey(keyString);
             string[] authedGrps = CreateArrayFromStrings(siteKeys.AuthorizedGroups);
             string[] whiteListIPs = CreateArrayFromStrings(siteKeys.WhiteListedIPs);
             try
             {
-                sk1.SetValue("AuthorizedGroups", authedGrps, RegistryValueKind.MultiString);
-                sk1.SetValue("ServiceUrl", siteKeys.ServiceURL, RegistryValueKind.String);
-                sk1.SetValue("SecondaryServiceUrl", siteKeys.SecondaryServiceURL, RegistryValueKind.String);
-                sk1.SetValue("SiteID", siteKeys.SiteID, RegistryValueKind.String);
-                sk1.SetValue("SecondarySiteID", siteKeys.SecondarySiteID, RegistryValueKind.String);
-                sk1.SetValue("SessionTimeout", siteKeys.SessionTimeOut, RegistryValueKind.String);
-                sk1.SetValue("WhiteListedIps", whiteListIPs, RegistryValueKind.MultiString);
+                siteKey.SetValue("AuthorizedGroups", authedGrps, RegistryValueKind.MultiString);
+                siteKey.SetValue("ServiceUrl", siteKeys.ServiceURL, RegistryValueKind.String);
+                siteKey.SetValue("SecondaryServiceUrl", siteKeys.SecondaryServiceURL, RegistryValueKind.String);
+                siteKey.SetValue("SiteID", siteKeys.SiteID, RegistryValueKind.String);
+                siteKey.SetValue("SecondarySiteID", siteKeys.SecondarySiteID, RegistryValueKind.String);
+                siteKey.SetValue("SessionTimeout", siteKeys.SessionTimeOut, RegistryValueKind.String);
+                siteKey.SetValue("WhiteListedIps", whiteListIPs, RegistryValueKind.MultiString);
             }
             finally
             {
-                sk1.Close();
+                siteKey.Close();
             }
         }
 
@@ -285,19 +285,19 @@ namespace AuthAnvilConfiguration
         {
             // Strips the 19-character HKLM prefix, as the other path methods do.
             string subKeyValue = regPath.Substring(19);
-            RegistryKey webSiteVirtualKeys = Microsoft.Win32.Registry.LocalMachine;
-            string[] hkVals = subKeyValue.Split(@"\".ToCharArray());
+            RegistryKey localMachineKey = Microsoft.Win32.Registry.LocalMachine;
+            string[] pathParts = subKeyValue.Split(@"\".ToCharArray());
             // More than five parts means Config\siteId\child;
             // "SOFTWARE\IxmeRix\AuthAnvilWebLogon\Config\1" has five. Child keys are deleted
             // outright, but site keys only lose their values, so any nested child keys survive.
-            if (hkVals.Length > 5)
+            if (pathParts.Length > 5)
             {
                 // DeleteSubKey throws if the key still has subkeys of its own.
-                webSiteVirtualKeys.DeleteSubKey(subKeyValue);
+                localMachineKey.DeleteSubKey(subKeyValue);
             }
             else
             {
-                RegistryKey aaConfigKey = webSiteVirtualKeys.OpenSubKey(subKeyValue, true);
+                RegistryKey aaConfigKey = localMachineKey.OpenSubKey(subKeyValue, true);
                 string[] deleteValues = aaConfigKey.GetValueNames();
                 for (int i = 0; i < deleteValues.Length; i++)
                 {

@@ -18,9 +18,6 @@ namespace AuthAnvilConfiguration
             private string regKeyPath;
             private string siteID;
             private string secondarySiteID;
-            /// <summary>
-            /// Exposed through IsMainSIte, with the capital I, so callers must use that spelling.
-            /// </summary>
             private bool isMainSite;
         #endregion Member Variables 
 
@@ -133,7 +130,7 @@ namespace AuthAnvilConfiguration
                     this.secondarySiteID = value;
                 }
             }
-            public bool IsMainSIte
+            public bool IsMainSite
             {
                 get
                 {
