@@ -224,17 +224,17 @@ namespace AuthAnvilWebLogon
             Response.Cookies.Add(aaCook);
         }
 
-        private string CreateHash(string theHash)
+        private string CreateHash(string textToHash)
         {
-            byte[] encodedVals = Encoding.UTF8.GetBytes(theHash);
+            byte[] encodedVals = Encoding.UTF8.GetBytes(textToHash);
             System.Security.Cryptography.MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
 
             byte[] encodedHash = md5.ComputeHash(encodedVals);
 
-            return ToString(encodedHash);
+            return ToHexString(encodedHash);
         }
 
-        private string ToString(byte[] bytes)
+        private string ToHexString(byte[] bytes)
         {
             string result = "";
             foreach (byte b in bytes)
@@ -274,7 +274,7 @@ namespace AuthAnvilWebLogon
 
         public bool isVirtualDirectory(string vdName)
         {
-            bool ivValid = false;
+            bool isDirectory = false;
 
             AALogonWebSiteContainer site;
             List<AALogonWebSiteContainer> webSites = new List<AALogonWebSiteContainer>();
@@ -288,7 +288,7 @@ namespace AuthAnvilWebLogon
             if (impUser != null)
             {
                 DomainUserGroups domGps = new DomainUserGroups();
-                string domainName = domGps.GetDomainTwo();
+                string domainName = domGps.GetMachineDomain();
 
                 if (impersonateValidUser(impUser.UserName, domainName, impUser.DecUserPass))
                 {
@@ -310,14 +310,14 @@ namespace AuthAnvilWebLogon
                     {
                         if (site.SiteName.ToUpper() == vdName.ToUpper())
                         {
-                            ivValid = true;
-                            return ivValid;
+                            isDirectory = true;
+                            return isDirectory;
                         }
                     }
                 }
             }
 
-            return ivValid;
+            return isDirectory;
         }
 
         protected void btn_Logon_Click(object sender, EventArgs e)
@@ -476,7 +476,7 @@ namespace AuthAnvilWebLogon
             DomainUserGroups domainUserGroups = new DomainUserGroups();
             StringCollection groupMembers;
             ArrayList memberInfo;
-            string domainName = domainUserGroups.GetDomainTwo();
+            string domainName = domainUserGroups.GetMachineDomain();
 
             bool isMember = false;
 
@@ -500,7 +500,7 @@ namespace AuthAnvilWebLogon
                         if (groupMembers.Count == 0)
                         {
                             // check to see if the group is a local machine group
-                            memberInfo = domainUserGroups.GetLocalGroupMembersNew(System.Environment.MachineName, groupListEntry);
+                            memberInfo = domainUserGroups.GetLocalGroupMembers(System.Environment.MachineName, groupListEntry);
 
                             for (int x = 0; x < memberInfo.Count; x++)
                             {
@@ -599,7 +599,7 @@ namespace AuthAnvilWebLogon
 
             ArrayList arrayList = new ArrayList();
 
-            string domainName = domainUserGroups.GetDomainTwo();
+            string domainName = domainUserGroups.GetMachineDomain();
 
             try
             {

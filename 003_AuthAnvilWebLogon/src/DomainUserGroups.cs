@@ -31,7 +31,7 @@ namespace AuthAnvilWebLogon
 		}
 		// 3) Get the domain from a machine perspective.
 
-		public string GetDomainTwo()
+		public string GetMachineDomain()
 		{
 			string machineName = System.Environment.MachineName;
 			string domainToReturn = null;
@@ -129,7 +129,7 @@ namespace AuthAnvilWebLogon
 
 		}
 
-		// step 2: create a list of active directory groups that belong to the server's domain
+		// create a list of active directory groups that belong to the server's domain
 		private ArrayList GetSecurityDomainGroups() 
 		{
 			ArrayList arrADGroups = null;
@@ -188,7 +188,7 @@ namespace AuthAnvilWebLogon
 
 
 
-		// step 3: receive a list of users who are the member of specific group in the domain
+		// receive a list of users who are the member of specific group in the domain
 		public StringCollection GetGroupMembers(string strDomain, string strGroup)
 		{
 			StringCollection arrADGroups = new StringCollection();
@@ -261,8 +261,8 @@ namespace AuthAnvilWebLogon
 		}
 		////////////////////////////////////////////////
 
-		// step 4: contact local machine to retrieve members local group members
-		public ArrayList GetLocalGroupMembersNew(string strComputer, string groupName)
+		// contact local machine to retrieve members local group members
+		public ArrayList GetLocalGroupMembers(string strComputer, string groupName)
 		{
 			ArrayList groupMembers = new ArrayList();
 

@@ -329,8 +329,8 @@ namespace AuthAnvilWebLogon
             // Counted after the hive prefix is cut: a site key
             // SOFTWARE\IxmeRix\AuthAnvilWebLogon\Config\<site> has 5 segments, a directory key
             // below it has 6.
-            string[] breakUp = findPath.Split("\\".ToCharArray());
-            if (breakUp.Length > 5)//delete the root key path. (no more protected web directories)
+            string[] pathParts = findPath.Split("\\".ToCharArray());
+            if (pathParts.Length > 5)//delete the root key path. (no more protected web directories)
             {
                 // DeleteSubKey throws if the key still has subkeys.
                 RK.DeleteSubKey(findPath);
@@ -339,13 +339,13 @@ namespace AuthAnvilWebLogon
             {
                 // A site key keeps its key and subkeys, so only its values are removed; opened
                 // writable because DeleteValue needs it.
-                RegistryKey yRK = RK.OpenSubKey(findPath, true);
-                string[] yVal = yRK.GetValueNames();
-                for (int y = 0; y < yVal.Length; y++)
+                RegistryKey siteKey = RK.OpenSubKey(findPath, true);
+                string[] valueNames = siteKey.GetValueNames();
+                for (int i = 0; i < valueNames.Length; i++)
                 {
-                    yRK.DeleteValue(yVal[y]);
+                    siteKey.DeleteValue(valueNames[i]);
                 }
-                yRK.Close();
+                siteKey.Close();
             }
         }
 
