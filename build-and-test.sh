@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Builds every part (and the advapi32 stand-in, through 003's build), then runs every test project
+# Builds every part (and the advapi32 stand-in, through the web logon's build), then runs every test project
 # under Mono and Xvfb. The web logon tests start and stop the site themselves with ./start.sh.
 set -euo pipefail
 cd "$(dirname "$0")"

@@ -1,8 +1,8 @@
 #!/usr/bin/env bash
 # Starts one part of the project on this machine, with the stand-ins in stubs/ (see README.md).
-#   ./start.sh uninstaller      run the uninstaller (001)
-#   ./start.sh wizard           run the configuration wizard (002) on the display, or under Xvfb
-#   ./start.sh weblogon [stop]  serve the web logon site (003) and the token service stand-in
+#   ./start.sh uninstaller      run the uninstaller (AAWebLogonUninstaller/)
+#   ./start.sh wizard           run the configuration wizard (AuthAnvilConfiguration/) on the display, or under Xvfb
+#   ./start.sh weblogon [stop]  serve the web logon site (AuthAnvilWebLogon/) and the token service stand-in
 # Every part shares the state under run/ (or $AA_RUN): the registry, the IIS configuration and the
 # IIS 6 metabase, each copied from its sample in stubs/ on first use. Build first: ./build-and-test.sh
 set -euo pipefail
@@ -32,7 +32,7 @@ weblogon_stop() {
 }
 
 weblogon_start() {
-  site=$here/003_AuthAnvilWebLogon/src
+  site=$here/AuthAnvilWebLogon/src
   [ -f "$site/bin/AuthAnvilWebLogon.dll" ] || { echo "start.sh: build first (./build-and-test.sh)"; exit 1; }
   weblogon_stop
   # The impersonation account that an installer would set up, with a fresh password each start.
@@ -86,7 +86,7 @@ EOF
 
 case "${1:-}" in
   uninstaller)
-    bin=$here/001_AuthAnvilConfiguration/bin/Debug/net48
+    bin=$here/AAWebLogonUninstaller/bin/Debug/net48
     [ -f "$IIS_METABASE" ] || sed "s#@INSTALLDIR@#$bin#g" "$here/stubs/System.DirectoryServices/MetaBase.xml" > "$IIS_METABASE"
     # The uninstaller runs from its install folder, where AAWebLogon.dll's script map entries point;
     # its log aaWebLog.txt goes to the working directory.
@@ -96,7 +96,7 @@ case "${1:-}" in
   wizard)
     join_administrators
     export PATH=$here/stubs/bin:$PATH
-    exe=$here/002_AuthAnvilConfiguration/bin/Debug/net48/AuthAnvilConfigurationTool.exe
+    exe=$here/AuthAnvilConfiguration/bin/Debug/net48/AuthAnvilConfigurationTool.exe
     if [ -n "${DISPLAY:-}" ]; then exec mono "$exe"; else exec xvfb-run -a mono "$exe"; fi
     ;;
   weblogon)
