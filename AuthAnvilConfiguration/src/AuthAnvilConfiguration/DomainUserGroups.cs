@@ -66,8 +66,8 @@ namespace AuthAnvilConfiguration
         public ArrayList getLocalGroups()
         {
             ArrayList listOfGroups = new ArrayList();
-            DirectoryEntry machineName = new DirectoryEntry("WinNT://" + System.Environment.MachineName + ",Computer");
-            foreach (DirectoryEntry group in machineName.Children)
+            DirectoryEntry localMachine = new DirectoryEntry("WinNT://" + System.Environment.MachineName + ",Computer");
+            foreach (DirectoryEntry group in localMachine.Children)
             {
                 if (group.SchemaClassName == "Group")
                 {
@@ -75,7 +75,7 @@ namespace AuthAnvilConfiguration
                 }
                 group.Dispose();
             }
-            machineName.Dispose();
+            localMachine.Dispose();
             return listOfGroups;
         }
         
